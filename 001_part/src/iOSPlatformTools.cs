@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing beyond PlatformTools; all behaviour is inherited.
+/// </summary>
+public class	iOSPlatformTools : PlatformTools
+{
+	public iOSPlatformTools()
+	{
+	}
+}
