@@ -1,4 +1,5 @@
 using UnityEngine;
+using AdventureTime;
 
 /// <summary>
 /// Turns level results and special events into achievements, storing status in InventoryManager

@@ -1,4 +1,5 @@
 using UnityEngine;
+using AdventureTime;
 
 /// <summary>
 /// Forwards platform calls to Java methods of the same name on the current Unity activity. If the

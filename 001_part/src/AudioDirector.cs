@@ -109,7 +109,7 @@ public class AudioDirector : MonoBehaviour {
 		return valid;
 	}
 	
-	public void PlayOneShot(AudioClip clip, bool collapse) 
+	public void PlayOneShot(AudioClip clip, bool collapse = false) 
 	{
 		bool valid = validToPlay(clip, collapse);
 		

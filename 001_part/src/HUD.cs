@@ -1,4 +1,5 @@
 using UnityEngine;
+using AdventureTime;
 
 /// <summary>
 /// Controls all of the HUD elements on screen.

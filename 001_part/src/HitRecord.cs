@@ -18,7 +18,8 @@ public class HitRecord {
 		Pit,
 		Water,
 		ShieldBlockableFire,
-		TimeDepleted
+		TimeDepleted,
+		Flame
 	};
 	
 	/// <summary>

@@ -1,4 +1,5 @@
 using UnityEngine;
+using AdventureTime;
 using System.Collections.Generic;
 
 public class KnightMotion : MonoBehaviour {

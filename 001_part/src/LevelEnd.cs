@@ -1,4 +1,5 @@
 using UnityEngine;
+using AdventureTime;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using AdventureTime;
 
 /// <summary>
 /// Switches between a world-select state (closed books) and a level-select state (open book). A

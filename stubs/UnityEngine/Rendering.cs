@@ -1,0 +1,142 @@
+// Stands in for Unity's rendering and assets: Camera, Renderer, Material, Shader, Texture2D, TextAsset, Light, Mesh, QualitySettings, SystemInfo, StaticBatchingUtility (plain state).
+using System.Collections.Generic;
+
+namespace UnityEngine {
+	public class Camera : Behaviour {
+		public bool orthographic;
+		public float orthographicSize = 5f, fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
+		public int cullingMask = -1;
+		public Color backgroundColor;
+		public Rect rect = new Rect(0f, 0f, 1f, 1f);
+		public float aspect => (float)Screen.width / Screen.height;
+		public int pixelWidth => Screen.width;
+		public int pixelHeight => Screen.height;
+
+		public static Camera main {
+			get {
+				foreach (GameObject go in EngineHost.SceneObjects())
+					if (go.tag == "MainCamera" && go.activeInHierarchy) { Camera c = go.GetComponent<Camera>(); if (c != null && c.enabled) return c; }
+				return null;
+			}
+		}
+		public static Camera[] allCameras => System.Array.ConvertAll(FindObjectsOfType(typeof(Camera)), o => (Camera)o);
+
+		// Ray from the near plane through the screen point (pixels, origin bottom-left).
+		public Ray ScreenPointToRay(Vector3 position) {
+			float x = 2f * position.x / Screen.width - 1f, y = 2f * position.y / Screen.height - 1f;
+			Transform t = transform;
+			if (orthographic)
+				return new Ray(t.position + t.right * (x * orthographicSize * aspect) + t.up * (y * orthographicSize) + t.forward * nearClipPlane, t.forward);
+			float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			Vector3 local = new Vector3(x * h * aspect, y * h, 1f);
+			return new Ray(t.position + t.rotation * local * nearClipPlane, t.rotation * local);
+		}
+		public Vector3 WorldToScreenPoint(Vector3 position) {
+			Vector3 p = transform.InverseTransformDirection(position - transform.position);
+			float x, y;
+			if (orthographic) { x = p.x / (orthographicSize * aspect); y = p.y / orthographicSize; }
+			else { float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); x = p.x / (p.z * h * aspect); y = p.y / (p.z * h); }
+			return new Vector3((x + 1f) * 0.5f * Screen.width, (y + 1f) * 0.5f * Screen.height, p.z);
+		}
+		public Vector3 ScreenToWorldPoint(Vector3 position) {
+			Ray r = ScreenPointToRay(position);
+			float along = orthographic ? position.z - nearClipPlane : position.z / Vector3.Dot(r.direction, transform.forward) - nearClipPlane / Vector3.Dot(r.direction, transform.forward);
+			return r.GetPoint(along);
+		}
+	}
+
+	public class Light : Behaviour {
+		public Color color = Color.white;
+		public float intensity = 1f, range = 10f;
+	}
+
+	public class Renderer : Component {
+		public bool enabled = true, castShadows = true, receiveShadows = true;
+		public Material sharedMaterial;
+		bool ownMaterial;
+		public Material material {
+			get {
+				if (!ownMaterial && sharedMaterial != null) { sharedMaterial = new Material(sharedMaterial); ownMaterial = true; }
+				return sharedMaterial;
+			}
+			set { sharedMaterial = value; ownMaterial = true; }
+		}
+		public Material[] sharedMaterials { get { return sharedMaterial != null ? new[] { sharedMaterial } : new Material[0]; } set { sharedMaterial = value.Length > 0 ? value[0] : null; } }
+		public bool isVisible => enabled && gameObject.activeInHierarchy;
+		public Bounds bounds => new Bounds(transform.position, Vector3.zero);
+	}
+	public class MeshRenderer : Renderer { }
+	public class SkinnedMeshRenderer : Renderer {
+		public Transform[] bones = new Transform[0];
+		public Mesh sharedMesh;
+		public Transform rootBone;
+	}
+	public class MeshFilter : Component {
+		public Mesh sharedMesh;
+		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
+	}
+	public class Mesh : Object { }
+
+	public class Shader : Object {
+		public static Shader Find(string name) => new Shader { name = name };
+	}
+
+	public class Material : Object {
+		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+		public Shader shader;
+		public Texture mainTexture;
+		public Color color = Color.white;
+		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source) { name = source.name; CopyPropertiesFromMaterial(source); shader = source.shader; }
+		public Material() { }
+		public void CopyPropertiesFromMaterial(Material source) {
+			mainTexture = source.mainTexture;
+			color = source.color;
+			foreach (var f in source.floats) floats[f.Key] = f.Value;
+		}
+		public void SetFloat(string propertyName, float value) => floats[propertyName] = value;
+		public float GetFloat(string propertyName) => floats.TryGetValue(propertyName, out float v) ? v : 0f;
+		public bool HasProperty(string propertyName) => floats.ContainsKey(propertyName);
+	}
+
+	public class Texture : Object {
+		public virtual int width { get; set; }
+		public virtual int height { get; set; }
+	}
+
+	public class Texture2D : Texture {
+		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public bool LoadImage(byte[] data) => data != null && data.Length > 0;
+		public void Apply() { }
+	}
+
+	public class TextAsset : Object {
+		public string text = "";
+		public byte[] bytes = new byte[0];
+	}
+
+	public static class StaticBatchingUtility {
+		public static void Combine(GameObject staticBatchRoot) { }
+		public static void Combine(GameObject[] gos, GameObject staticBatchRoot) { }
+	}
+
+	public static class QualitySettings {
+		public static int masterTextureLimit, antiAliasing, vSyncCount;
+		internal static void ResetDefaults() { masterTextureLimit = 0; antiAliasing = 0; vSyncCount = 1; }
+	}
+
+	public static class SystemInfo {
+		public static string deviceModel, deviceName, operatingSystem, graphicsDeviceName, deviceUniqueIdentifier;
+		public static int systemMemorySize, graphicsMemorySize;
+		static SystemInfo() => ResetDefaults();
+		internal static void ResetDefaults() {
+			deviceModel = "Stand-in Device";
+			deviceName = "stand-in";
+			operatingSystem = System.Environment.OSVersion.ToString();
+			graphicsDeviceName = "Stand-in Renderer";
+			deviceUniqueIdentifier = "00000000000000000000000000000000";
+			systemMemorySize = 1024;
+			graphicsMemorySize = 256;
+		}
+	}
+}

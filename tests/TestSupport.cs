@@ -1,0 +1,23 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Every test starts from a fresh engine and fresh game singletons.</summary>
+public static class TestSupport
+{
+	static readonly Type[] singletons = {
+		typeof(GameProgression), typeof(InputManager), typeof(AchievementUnlocker), typeof(InventoryManager),
+		typeof(PlatformTools), typeof(MasterOfUnlocking), typeof(ItemDatabase),
+	};
+
+	public static void Fresh (RuntimePlatform platform = RuntimePlatform.OSXEditor) {
+		EngineHost.Reset();
+		EngineHost.SetPlatform(platform);
+		AndroidHost.Reset();
+		foreach (Type type in singletons)
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (field.FieldType.IsAssignableFrom(type) && !field.IsLiteral && !field.IsInitOnly) field.SetValue(null, null);
+	}
+}
