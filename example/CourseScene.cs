@@ -64,7 +64,7 @@ namespace Example
 			AddCourseHud();
 		}
 
-		static GameObject CourseBox (string name, Vector3 center, Vector3 size, int layer, float angle) {
+		internal static GameObject CourseBox (string name, Vector3 center, Vector3 size, int layer, float angle) {
 			GameObject box = new GameObject(name);
 			box.layer = layer;
 			box.transform.position = center;
@@ -74,7 +74,7 @@ namespace Example
 		}
 
 		/// <summary>A trigger whose HitObject sends its hit to whatever enters it.</summary>
-		static GameObject CourseHit (string name, Vector3 center, Vector3 size, HitRecord.HitType type) {
+		internal static GameObject CourseHit (string name, Vector3 center, Vector3 size, HitRecord.HitType type) {
 			GameObject box = CourseBox(name, center, size, 0, 0f);
 			box.collider.isTrigger = true;
 			box.AddComponent<HitObject>().hitType = type;
@@ -109,7 +109,7 @@ namespace Example
 		/// The knight: rigidbody, world collider and its normal/slide templates, shield and sword volumes, a
 		/// skeleton with the four default parts under their attach points, the key, animation clips with sounds.
 		/// </summary>
-		static GameObject CourseKnight (Vector3 position) {
+		internal static GameObject CourseKnight (Vector3 position) {
 			GameObject knight = new GameObject("Player");
 			knight.tag = "Player";
 			knight.transform.position = position;

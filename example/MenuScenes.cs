@@ -31,11 +31,7 @@ namespace Example
 
 		public static void BuildLevelSelect () {
 			GameObject camera = MenuCamera(Vector3.zero);
-			// The scene's own Audio Director (scene 0's is not kept across loads) plays the book and level sounds.
-			GameObject audio = new GameObject("Audio Director");
-			AudioChannelBank bank = audio.AddComponent<AudioChannelBank>();
-			bank.channelCount = 8;
-			audio.AddComponent<AudioDirector>().audioBank = bank;
+			MenuAudioDirector();
 			LevelSelectController controller = new GameObject("Level Select Controller").AddComponent<LevelSelectController>();
 			controller.books = new GameObject[GameProgression.WORLD_COUNT];
 			controller.closedBookPositions = new Transform[GameProgression.WORLD_COUNT];
@@ -118,6 +114,7 @@ namespace Example
 
 		public static void BuildAchievements () {
 			GameObject camera = MenuCamera(new Vector3(7.5f, 0f, -16f));
+			MenuAudioDirector();
 			AchievementsController controller = new GameObject("Achievements Controller").AddComponent<AchievementsController>();
 			controller.zoomOffset = new Vector3(0f, 0f, -4f);
 			controller.zoomSpeed = 0.5f;
@@ -169,6 +166,14 @@ namespace Example
 			camera.AddComponent<Camera>();
 			camera.transform.position = position;
 			return camera;
+		}
+
+		/// <summary>The scene's own Audio Director (scene 0's is not kept across loads); the UI Sound Player plays through it too.</summary>
+		static void MenuAudioDirector () {
+			GameObject audio = new GameObject("Audio Director");
+			AudioChannelBank bank = audio.AddComponent<AudioChannelBank>();
+			bank.channelCount = 8;
+			audio.AddComponent<AudioDirector>().audioBank = bank;
 		}
 
 		static Transform Node (string name, Transform parent, Vector3 localPosition) {

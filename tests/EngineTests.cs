@@ -106,7 +106,7 @@ public class EngineTests
 		Assert.True(child.position == new Vector3(5, 0, 0) && child.rotation == Quaternion.AngleAxis(45, Vector3.forward));
 		Assert.True(child.lossyScale == Vector3.one && child.localScale == new Vector3(0.5f, 0.5f, 0.5f));
 		parent.RotateAround(new Vector3(1, 2, 3), Vector3.up, 90);
-		Assert.True(child.position == new Vector3(-3, 0, 2));
+		Assert.True(child.position == new Vector3(-2, 0, -1));
 	}
 
 	[Fact]

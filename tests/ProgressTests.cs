@@ -12,7 +12,6 @@ public class ProgressTests
 
 	static void Fresh (RuntimePlatform platform = RuntimePlatform.OSXEditor) {
 		TestSupport.Fresh(platform);
-		AndroidHost.Reset();
 		log = new List<string>();
 		EngineHost.Output = log.Add;
 	}

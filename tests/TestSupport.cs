@@ -18,6 +18,6 @@ public static class TestSupport
 		AndroidHost.Reset();
 		foreach (Type type in singletons)
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				if (field.FieldType.IsAssignableFrom(type) && !field.IsLiteral && !field.IsInitOnly) field.SetValue(null, null);
+				if (field.FieldType != typeof(object) && field.FieldType.IsAssignableFrom(type) && !field.IsLiteral && !field.IsInitOnly) field.SetValue(null, null);
 	}
 }

@@ -132,7 +132,8 @@ public class ElasticDragControl : MonoBehaviour {
 		}
 		
 		if (gliding) {
-			float step = (Time.time - glideStartTime) * snapSpeed;
+			// Hermite overshoots and turns back past 1, so the step stops there.
+			float step = Mathf.Min((Time.time - glideStartTime) * snapSpeed, 1f);
 			SetTargetX(Mathfx.Hermite(glideStartX, PaneX(currentPane), step));
 			if (step >= 1f) {
 				gliding = false;

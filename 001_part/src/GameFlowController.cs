@@ -1,4 +1,5 @@
 using UnityEngine;
+using AdventureTime;
 
 /// <summary>
 /// Per-level flow: pausing and the choices of the HUD's pause and results menus. The object is
@@ -50,6 +51,7 @@ public class GameFlowController : MonoBehaviour {
 	}
 
 	public void TriggerPause (bool pause) {
+		Logger.Log(pause ? "Game paused" : "Game resumed");
 		paused = pause;
 		Time.timeScale = pause ? 0.0f : timeScale;
 		PlatformTools.Instance.SetGameState(pause ? "paused" : "playing");

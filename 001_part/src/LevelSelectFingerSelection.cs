@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The keyboard and controller cursor over the open book's level-number tiles, the pieces LevelBook
 /// marks with LevelSelectButtonMarker. The arrows move it to the nearest tile in that direction on the
-/// page (it stays put at an edge) and Jump touches the tile under it. The tiles are looked up every
+/// page (within 45 degrees; it stays put at an edge) and Jump touches the tile under it. The tiles are looked up every
 /// frame, because LevelBook builds them after the book opens and rebuilds them on inventory changes.
 /// </summary>
 public class LevelSelectFingerSelection : MonoBehaviour {
@@ -61,8 +61,8 @@ public class LevelSelectFingerSelection : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The tile ahead in the direction, preferring the one least off the line; the same tile when
-	/// none is ahead.
+	/// The nearest tile within 45 degrees of the direction, preferring the one least off the line;
+	/// the same tile when none is there.
 	/// </summary>
 	private LevelSelectButton Neighbour(LevelSelectButtonMarker[] markers, LevelSelectButton from, Vector3 direction) {
 		LevelSelectButton best = from;
@@ -71,8 +71,9 @@ public class LevelSelectFingerSelection : MonoBehaviour {
 			Vector3 delta = markers[i].transform.position - from.transform.position;
 			delta.z = 0f;
 			float along = Vector3.Dot(delta, direction);
-			if (along > 0.01f) {
-				float score = along + 2f * (delta - direction * along).magnitude;
+			float across = (delta - direction * along).magnitude;
+			if (along > 0.01f && across <= along) {
+				float score = along + 2f * across;
 				if (score < bestScore) {
 					bestScore = score;
 					best = markers[i].GetComponent<LevelSelectButton>();

@@ -6,14 +6,12 @@ using UnityEngine;
 /// </summary>
 public class TouchSender : MonoBehaviour {
 	
-	public float rayDistance = 1000f;
-	
 	void Update () {
 		InputManager input = InputManager.Instance;
 		if (input.GetTouchTriggered(0)) {
 			Ray ray = Camera.main.ScreenPointToRay(input.GetTouchPoint(0));
 			RaycastHit hit;
-			if (Physics.Raycast(ray.origin, ray.direction, out hit, rayDistance, -1)) {
+			if (Physics.Raycast(ray, out hit)) {
 				hit.collider.SendMessage("Touch", true, SendMessageOptions.DontRequireReceiver);
 			}
 		}

@@ -12,7 +12,8 @@
 //   SetKey(key, held)                 Input.GetKey/GetKeyDown/GetKeyUp come from held-state changes between frames.
 //   SetMouse(position, buttonHeld)    mouse button 0; Input.mousePosition, GetMouseButton*(0), touchCount/GetTouch(0).
 //   SetPlatform(platform), SetScreen(width, height)
-//   AddResource(path, asset)          what Resources.Load(path) returns; a GameObject given here becomes an asset (MakeAsset).
+//   AddResource(path, asset)          what Resources.Load(path) returns; a GameObject (or a component's) hierarchy given
+//                                     here becomes an asset (MakeAsset).
 //   MakeAsset(gameObject)             takes the hierarchy out of the scene: Find, the frame loop and loads no longer see it,
 //                                     Destroy refuses it, Instantiate clones it into the scene. Call it on a prefab's root
 //                                     before adding components, so no Awake runs on the prefab; children parented
@@ -118,7 +119,8 @@ namespace UnityEngine {
 		public static void SetScreen(int width, int height) => Screen.SetResolution(width, height, false);
 		public static void AddResource(string path, Object asset) {
 			Resources.assets[path] = asset;
-			if (asset is GameObject go) MakeAsset(go);
+			GameObject go = asset as GameObject ?? (asset as Component)?.gameObject;
+			if (go != null) MakeAsset(go.transform.root.gameObject);
 		}
 		public static void MakeAsset(GameObject go) {
 			go.isAsset = true;

@@ -51,7 +51,7 @@ namespace UnityEngine {
 		}
 
 		// Deep clone of the hierarchy; references into the cloned hierarchy are remapped to their clones,
-		// references outside it are kept, [Serializable] plain objects, arrays and lists are copied.
+		// references outside it are kept, [Serializable] plain objects, arrays and lists are copied, [NonSerialized] fields are not.
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
 			if (!Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
@@ -98,7 +98,7 @@ namespace UnityEngine {
 		static void CopyFields(object from, object to, Dictionary<object, object> map) {
 			for (Type t = from.GetType(); t != typeof(object) && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					f.SetValue(to, CloneValue(f.GetValue(from), map));
+					if (!f.IsDefined(typeof(NonSerializedAttribute), false)) f.SetValue(to, CloneValue(f.GetValue(from), map));
 			if (from is Behaviour b) ((Behaviour)to).enabled = b.enabled;
 		}
 
@@ -121,7 +121,7 @@ namespace UnityEngine {
 				else foreach (object e in (IList)v) ((IList)nl).Add(CloneValue(e, map));
 				return nl;
 			}
-			if (t.IsValueType || ((t.Attributes & TypeAttributes.Serializable) != 0 && t.Namespace?.StartsWith("System") != true)) {
+			if (t.IsValueType || (t.IsDefined(typeof(SerializableAttribute), false) && t.Namespace?.StartsWith("System") != true)) {
 				object copy = RuntimeHelpers.GetUninitializedObject(t);
 				if (!t.IsValueType) map[v] = copy;
 				CopyFields(v, copy, map);
@@ -130,6 +130,4 @@ namespace UnityEngine {
 			return v;
 		}
 	}
-
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
 }

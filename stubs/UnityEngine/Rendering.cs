@@ -53,10 +53,10 @@ namespace UnityEngine {
 	public class Renderer : Component {
 		public bool enabled = true, castShadows = true, receiveShadows = true;
 		public Material sharedMaterial;
-		bool ownMaterial;
+		[System.NonSerialized] bool ownMaterial;
 		public Material material {
 			get {
-				if (!ownMaterial && sharedMaterial != null) { sharedMaterial = new Material(sharedMaterial); ownMaterial = true; }
+				if (!ownMaterial && sharedMaterial != null) { sharedMaterial = new Material(sharedMaterial) { name = sharedMaterial.name + " (Instance)" }; ownMaterial = true; }
 				return sharedMaterial;
 			}
 			set { sharedMaterial = value; ownMaterial = true; }

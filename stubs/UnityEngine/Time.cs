@@ -26,7 +26,11 @@ namespace UnityEngine {
 		public static ThreadPriority backgroundLoadingPriority = ThreadPriority.Normal;
 		public static bool isEditor => platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.WindowsEditor;
 		public static void LoadLevel(int index) => EngineHost.RequestLoad(index);
-		public static void LoadLevel(string name) => EngineHost.RequestLoad(EngineHost.SceneIndex(name));
+		public static void LoadLevel(string name) {
+			int index = EngineHost.SceneIndex(name);
+			if (index < 0) Debug.LogError("Level '" + name + "' couldn't be loaded because it has not been added to the build settings.");
+			else EngineHost.RequestLoad(index);
+		}
 		public static void Quit() { }
 	}
 
