@@ -28,6 +28,16 @@ namespace Example
 			void Start () { }
 		}
 
+		/// <summary>What a pickup does once the knight took it (HitObject passes HitComplete up to it): log and vanish.</summary>
+		class CoursePickup : MonoBehaviour {
+			void HitComplete (bool taken) {
+				if (taken) {
+					Debug.Log("Picked up " + name);
+					gameObject.SetActive(false);
+				}
+			}
+		}
+
 		public static void BuildCourse () {
 			if (Object.FindObjectOfType(typeof(Startup)) == null) new GameObject("Course Input").AddComponent<CourseInput>();
 			if (GameObject.Find("Audio Director") == null) {
@@ -53,6 +63,9 @@ namespace Example
 			}
 			CourseHit("Wind-up Key", new Vector3(9f, 1f, 0f), new Vector3(0.6f, 0.6f, 1f), HitRecord.HitType.WindUpKey);
 			CourseHit("Gear", new Vector3(16f, 4.5f, 0f), new Vector3(1f, 1f, 1f), HitRecord.HitType.Gear);
+			foreach (GameObject pickup in GameObject.FindGameObjectsWithTag("Coin")) pickup.AddComponent<CoursePickup>();
+			GameObject.Find("Wind-up Key").AddComponent<CoursePickup>();
+			GameObject.Find("Gear").AddComponent<CoursePickup>();
 			CourseHit("Enemy", new Vector3(58f, 3f, 0f), new Vector3(1f, 2f, 1f), HitRecord.HitType.Enemy);
 			CourseGate(new Vector3(64f, 2f, 0f));
 			GameObject knight = CourseKnight(new Vector3(0f, 1f, 0f));

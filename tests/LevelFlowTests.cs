@@ -85,20 +85,23 @@ public class LevelFlowTests
 	[Fact]
 	public void LoadingALevelClosesTheIrisOnRealTimeAndWaitsForPlay () {
 		Boot();
+		Enter(() => GameProgression.Instance.GoToLevel(6));
 		log.Clear();
-		GameProgression.Instance.GoToLevel(6);
+		GameProgression.Instance.GoToLevel(7);
+		Assert.Equal(0f, Time.timeScale);
 		EngineHost.Step(15);
 		Assert.True(Iris.Animating);
 		Assert.InRange(Iris.iris.localScale.x, 0.9f, 1.1f);   // half of openScale 2 after 0.25 of 0.5 real seconds
 		Until(() => Play.activeSelf);
-		Assert.Equal(6, Application.loadedLevel);
+		Assert.Equal(7, Application.loadedLevel);
+		EngineHost.Step(60);
 		Assert.Equal(0f, Time.timeScale);
 		Press(KeyCode.Space);
 		Assert.False(Play.activeSelf);
 		Assert.Equal(Flow.TimeScale, Time.timeScale);
 		Until(() => !GameProgression.Instance.LoadInProgress());
 		Assert.False(Iris.iris.gameObject.activeSelf);
-		Ordered("android: hideNotes()", "Iris out", "android: showLoading()", "android: showTextDisplay(0, 0)", "Loaded!",
+		Ordered("android: hideNotes()", "Iris out", "android: showLoading()", "android: showTextDisplay(0, 1)", "Loaded!",
 			"android: hideLoading()", "Play button shown", "Play button hidden", "android: hideTextDisplay()", "Iris in");
 		Assert.NotNull(Find("HUD"));
 	}

@@ -20,7 +20,6 @@ public class MenuTests
 	/// </summary>
 	void Boot (Action<InventoryManager> saved, bool intro = false) {
 		TestSupport.Fresh(RuntimePlatform.Android);
-		Relock();
 		EngineHost.Output = line => { log.Add(line); logFrames.Add(EngineHost.FrameCount); };
 		Scenes.RegisterAll();
 		for (int i = 6; i < 58; i++) EngineHost.RegisterScene(i, "Level " + i, () => { });
@@ -38,7 +37,6 @@ public class MenuTests
 	/// <summary>Level select as the very first scene after the progress given, so there is no previous scene.</summary>
 	static void Direct (Action<InventoryManager> saved) {
 		TestSupport.Fresh();
-		Relock();
 		Scenes.RegisterAll();
 		for (int i = 6; i < 58; i++) EngineHost.RegisterScene(i, "Level " + i, () => { });
 		GameProgression progression = new GameObject("Game Progression").AddComponent<GameProgression>();
@@ -47,13 +45,6 @@ public class MenuTests
 		progression.ContinueGame();
 		EngineHost.LoadFirstScene(2);
 		EngineHost.Step();
-	}
-
-	// TEMPORARY: TestSupport.Fresh nulls the singletons' `_lock` objects too.
-	static void Relock () {
-		foreach (Type type in new[] { typeof(InventoryManager), typeof(InputManager), typeof(AchievementUnlocker), typeof(MasterOfUnlocking), typeof(ItemDatabase) })
-			foreach (var field in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
-				if (field.FieldType == typeof(object) && field.GetValue(null) == null) field.SetValue(null, new object());
 	}
 
 	/// <summary>Steps through a load; the play button of a gameplay level waits for Space.</summary>
@@ -268,12 +259,12 @@ public class MenuTests
 		Assert.True(Playing("confirm"));
 		EngineHost.Step(40);
 		At(booked1 + new Vector3(0f, 0f, -4f));
-		Assert.Contains("android: showAchievementDetails(\"booked1\", false)", log);
+		Assert.Contains("android: showAchievementDetails(\"booked1\", false, false)", log);
 		Press(KeyCode.RightArrow);
 		Assert.Contains("android: hideAchievementDetails()", log);
-		Assert.DoesNotContain("android: showAchievementDetails(\"booked2\", false)", log);
+		Assert.DoesNotContain("android: showAchievementDetails(\"booked2\", false, false)", log);
 		EngineHost.Step(20);
-		Assert.Contains("android: showAchievementDetails(\"booked2\", false)", log);
+		Assert.Contains("android: showAchievementDetails(\"booked2\", false, false)", log);
 		Assert.Equal(6f, Cam.x, 3);
 
 		Press(KeyCode.Escape, 40);

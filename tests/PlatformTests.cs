@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using UnityEngine;
 using Xunit;
@@ -11,7 +12,7 @@ public class PlatformTests
 	[DllImport("libc")] static extern int dup2 (int fd, int fd2);
 	[DllImport("libc")] static extern int close (int fd);
 
-	/// <summary>What the native toolkit stand-in prints on stdout while run goes (stdout goes to a file meanwhile).</summary>
+	/// <summary>The lines the native toolkit stand-in prints on stdout while run goes (stdout goes to a file meanwhile).</summary>
 	static string Native (Action run) {
 		string path = Path.GetTempFileName();
 		int saved = dup(1);
@@ -19,9 +20,9 @@ public class PlatformTests
 			dup2((int)file.SafeFileHandle.DangerousGetHandle(), 1);
 			try { run(); } finally { dup2(saved, 1); close(saved); }
 		}
-		string text = File.ReadAllText(path);
+		string[] lines = File.ReadAllLines(path);
 		File.Delete(path);
-		return text;
+		return string.Concat(Array.FindAll(lines, l => l.StartsWith("ios: ")).Select(l => l + "\n"));
 	}
 
 	static List<string> Log () {
@@ -193,6 +194,10 @@ public class PlatformTests
 		TestSupport.Fresh(RuntimePlatform.Android);
 		AndroidHost.Configuration["hardKeyboardHidden"] = 1;
 		SystemInfo.deviceModel = "Z1i";
+		Assert.False(PlatformTools.Instance.ShowOnScreenButtons());
+
+		TestSupport.Fresh(RuntimePlatform.Android);
+		AndroidHost.Ouya = true;
 		Assert.False(PlatformTools.Instance.ShowOnScreenButtons());
 	}
 

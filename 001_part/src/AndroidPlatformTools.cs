@@ -137,7 +137,7 @@ public class AndroidPlatformTools : PlatformTools
 			// Only check for the keyboard every so often because it can be slow.
 			if(Time.time > lastCheckTime + 2.0f){ CheckForKeyboardOut(); }
 		
-			visible = !keyboardVisible;
+			visible = visible && !keyboardVisible;
 		}
 		
 		

@@ -3,11 +3,12 @@
 // .GetStatic<AndroidJavaObject>("currentActivity") is a stand-in activity: it prints every call it receives
 // through EngineHost.Output ("android: showResults(10, 45, ...)"), keeps the string of the last
 // writeInventory/updateInventory and returns it from getInventory, answers getLocale from the current culture,
-// isOuya/isKindle false; getResources().getConfiguration() reads its int fields from AndroidHost.Configuration.
+// isOuya from AndroidHost.Ouya (false unless set), isKindle false; getResources().getConfiguration() reads its int fields from AndroidHost.Configuration.
 // It unlocks and grants nothing. Host API, static class AndroidHost:
 //   AndroidHost.ActivityPresent = false;               currentActivity is null (the game logs and skips its calls)
 //   AndroidHost.Configuration["screenLayout"] = 4;     a configuration field (hardKeyboardHidden, navigationHidden...); unset fields read 0
 //   AndroidHost.Inventory                              the kept inventory string (null until written)
+//   AndroidHost.Ouya = true;                           the device answers isOuya true
 //   AndroidHost.Reset();                               activity present, no configuration fields, no inventory
 using System;
 using System.Collections.Generic;
@@ -21,12 +22,14 @@ namespace UnityEngine
 		public static bool ActivityPresent = true;
 		public static readonly Dictionary<string, int> Configuration = new Dictionary<string, int>();
 		public static string Inventory;
+		public static bool Ouya;
 
 		public static void Reset()
 		{
 			ActivityPresent = true;
 			Configuration.Clear();
 			Inventory = null;
+			Ouya = false;
 		}
 	}
 
@@ -74,7 +77,7 @@ namespace UnityEngine
 				case "updateInventory": AndroidHost.Inventory = (string)args[0]; return null;
 				case "getInventory": return AndroidHost.Inventory;
 				case "getLocale": return Locale();
-				case "isOuya":
+				case "isOuya": return AndroidHost.Ouya;
 				case "isKindle": return false;
 				case "getResources": return new StandInResources();
 				default: return null;

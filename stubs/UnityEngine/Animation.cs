@@ -1,4 +1,6 @@
-// Stands in for Unity's legacy animation: Animation, AnimationState, AnimationClip (plain state).
+// Stands in for Unity's legacy animation: Animation, AnimationState, AnimationClip. Nothing is posed: a playing state's
+// time advances each frame (Simulation.cs); a looping one wraps, any other stops at its end (normalizedTime exactly 1)
+// and stays playing there until it is stopped.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -53,7 +55,8 @@ namespace UnityEngine {
 		public bool Play(string animation, PlayMode mode) {
 			AnimationState s = this[animation];
 			if (s == null) return false;
-			foreach (AnimationState o in states) if (o != s && (mode == PlayMode.StopAll || o.layer == s.layer)) { o.enabled = false; o.weight = 0f; }
+			foreach (AnimationState o in states) if (o != s && (mode == PlayMode.StopAll || o.layer == s.layer)) { o.enabled = false; o.weight = 0f; o.time = 0f; }
+			if (!s.enabled) s.time = 0f;
 			s.enabled = true;
 			s.weight = 1f;
 			return true;
@@ -74,5 +77,14 @@ namespace UnityEngine {
 		public void Rewind() { foreach (AnimationState s in states) s.time = 0f; }
 		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
 		public void Sample() { }
+		internal void Advance(float dt) {
+			foreach (AnimationState s in states) {
+				if (!s.enabled) continue;
+				s.time += dt * s.speed;
+				WrapMode mode = s.wrapMode == WrapMode.Default ? wrapMode : s.wrapMode;
+				if (mode == WrapMode.Loop || mode == WrapMode.PingPong) { if (s.length > 0f) s.time %= s.length; }
+				else if (s.time > s.length) s.time = s.length;
+			}
+		}
 	}
 }

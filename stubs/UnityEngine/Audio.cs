@@ -1,4 +1,5 @@
-// Stands in for Unity's audio: AudioSource, AudioClip, AudioListener (plain state).
+// Stands in for Unity's audio: AudioSource, AudioClip, AudioListener. Nothing is heard: a playing source's time runs on
+// real time (Simulation.cs) until its clip ends, unless it loops.
 namespace UnityEngine {
 	public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
 
@@ -22,6 +23,13 @@ namespace UnityEngine {
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
+		internal void Advance(float dt) {
+			if (!isPlaying) return;
+			time += dt;
+			if (time < clip.length) return;
+			if (loop && clip.length > 0f) time %= clip.length;
+			else Stop();
+		}
 	}
 
 	public class AudioListener : Behaviour {

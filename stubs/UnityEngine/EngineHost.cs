@@ -19,7 +19,7 @@
 //                                     before adding components, so no Awake runs on the prefab; children parented
 //                                     under an asset become assets too.
 //   FrameCount                        frames stepped since Reset.
-//   Output                            where Debug.Log/LogWarning/LogError lines go (default Console.WriteLine).
+//   Output                            where Debug.Log/LogWarning/LogError lines go (Console.WriteLine again after Reset).
 // Exceptions thrown by engine-called messages (Awake, Start, Update, LateUpdate, coroutines, Invoke) are logged through
 // Debug.LogError and the frame goes on, as in Unity; SendMessage lets them through unwrapped.
 using System;
@@ -41,6 +41,7 @@ namespace UnityEngine {
 		static bool building;
 
 		public static void Reset() {
+			Output = Console.WriteLine;
 			foreach (GameObject go in objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
 			objects.Clear();
 			scenes.Clear();
