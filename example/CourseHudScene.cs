@@ -7,9 +7,6 @@ namespace Example
 {
 	public static partial class Scenes
 	{
-		/// <summary>Where the Level End stands: past the gate, on the platform by the wall.</summary>
-		public static readonly Vector3 LevelEndPosition = new Vector3(70f, 3.5f, 0f);
-
 		/// <summary>Each HUD sprite's place (screen fractions), size (share of the screen diagonal), TV-aware flag, frame count and on-screen button key (none: -1).</summary>
 		static readonly float[,] hudLayout = {
 			{ 0.50f, 0.30f, 0.08f, 0, 1, (int)InputManager.KeyType.Menu2 },   // Restart
@@ -86,8 +83,9 @@ namespace Example
 
 			AddHud();
 
+			// The course ends at the gate, where the knight turns back: the Level End stands just before it.
 			GameObject levelEnd = new GameObject("Level End");
-			levelEnd.transform.position = LevelEndPosition;
+			levelEnd.transform.position = GameObject.Find("Gate").transform.position + new Vector3(-3f, 1.5f, 0f);
 			BoxCollider trigger = levelEnd.AddComponent<BoxCollider>();
 			trigger.isTrigger = true;
 			trigger.size = new Vector3(2f, 4f, 4f);

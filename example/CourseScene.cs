@@ -62,10 +62,10 @@ namespace Example
 				CourseHit("Coin" + i, new Vector3(3f + 1.5f * i, 1f, 0f), new Vector3(0.6f, 0.6f, 1f), HitRecord.HitType.Coin).tag = "Coin";
 			}
 			CourseHit("Wind-up Key", new Vector3(9f, 1f, 0f), new Vector3(0.6f, 0.6f, 1f), HitRecord.HitType.WindUpKey);
-			CourseHit("Gear", new Vector3(16f, 4.5f, 0f), new Vector3(1f, 1f, 1f), HitRecord.HitType.Gear);
+			CourseHit("Secret Gear", new Vector3(16f, 4.5f, 0f), new Vector3(1f, 1f, 1f), HitRecord.HitType.Gear);
 			foreach (GameObject pickup in GameObject.FindGameObjectsWithTag("Coin")) pickup.AddComponent<CoursePickup>();
 			GameObject.Find("Wind-up Key").AddComponent<CoursePickup>();
-			GameObject.Find("Gear").AddComponent<CoursePickup>();
+			GameObject.Find("Secret Gear").AddComponent<CoursePickup>();
 			CourseHit("Enemy", new Vector3(58f, 3f, 0f), new Vector3(1f, 2f, 1f), HitRecord.HitType.Enemy);
 			CourseGate(new Vector3(64f, 2f, 0f));
 			GameObject knight = CourseKnight(new Vector3(0f, 1f, 0f));
@@ -103,7 +103,7 @@ namespace Example
 			animator.AddClip(AnimationClipOf("wobble", 0.4f), "wobble");
 			AudioSource source = gate.AddComponent<AudioSource>();
 			source.playOnAwake = false;
-			GameObject collision = CourseBox("Gate Collision", position + new Vector3(0f, 2f, 0f), new Vector3(0.5f, 4f, 4f), (int)Constants.Layers.SolidToPlayer, 0f);
+			GameObject collision = CourseBox("Gate Collision", position + new Vector3(0f, 4f, 0f), new Vector3(0.5f, 8f, 4f), (int)Constants.Layers.SolidToPlayer, 0f);
 			collision.transform.parent = gate.transform;
 			GateControl control = gate.AddComponent<GateControl>();
 			control.initialState = GateControl.State.Closed;
@@ -168,7 +168,7 @@ namespace Example
 			inventory.defaultWeapon = Node("Default Sword", handRight, Vector3.zero).gameObject;
 			inventory.defaultShield = Node("Default Shield", handLeft, Vector3.zero).gameObject;
 			inventory.skeletonRoot = skeleton;
-			inventory.previewMaterial = new Material((Shader)null);
+			inventory.previewMaterial = new Material(Shader.Find("Preview"));
 			foreach (string id in new string[] { "helm_feathered", "helm_knightmare", "body_knightmare", "weapon_wooden_sword", "weapon_knightmare", "shield_wooden", "shield_knightmare" }) {
 				if (Resources.Load(id) == null) EngineHost.AddResource(id, CourseItem(id));
 			}
@@ -255,7 +255,7 @@ namespace Example
 			string bone = id.StartsWith("helm_") ? "Head" : id.StartsWith("body_") ? "Spine" : id.StartsWith("weapon_") ? "Hand_R" : "Hand_L";
 			SkinnedMeshRenderer mesh = Node(id + " mesh", prefab.transform, Vector3.zero).gameObject.AddComponent<SkinnedMeshRenderer>();
 			mesh.bones = new Transform[] { Node(bone, prefab.transform, Vector3.zero) };
-			mesh.sharedMaterial = new Material((Shader)null);
+			mesh.sharedMaterial = new Material(Shader.Find("Diffuse"));
 			return prefab;
 		}
 	}

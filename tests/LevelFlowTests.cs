@@ -4,7 +4,6 @@ using System.Linq;
 using Example;
 using UnityEngine;
 using Xunit;
-using Object = UnityEngine.Object;
 
 /// <summary>Around a level: the load, music, HUD, on-screen buttons, pause menu, level end and UI sounds.</summary>
 public class LevelFlowTests
@@ -72,12 +71,12 @@ public class LevelFlowTests
 
 	int Results () => log.Count(l => l.StartsWith("android: showResults("));
 
-	/// <summary>The knight picks up coins and maybe the secret gear, then reaches the Level End and the results show.</summary>
+	/// <summary>The knight picks up coins and maybe the secret gear, then is put into the Level End's trigger; the results show.</summary>
 	void Finish (int coins, bool secret) {
-		for (int i = 0; i < coins; i++) Knight.SendMessage("ReceivedHit", HitRecord.HitType.Coin);
+		for (int i = Knight.GetComponent<KnightInventory>().CoinCount; i < coins; i++) Knight.SendMessage("ReceivedHit", HitRecord.HitType.Coin);
 		if (secret) Knight.SendMessage("ReceivedHit", HitRecord.HitType.Gear);
 		int shown = Results();
-		Find("Level End").SendMessage("OnTriggerEnter", Knight.collider);
+		Knight.transform.position = Find("Level End").transform.position;
 		Until(() => Results() > shown);
 		EngineHost.Step();
 	}
@@ -135,6 +134,7 @@ public class LevelFlowTests
 	[Fact]
 	public void HudPlacesItsSpritesAndFollowsTheKnight () {
 		Course(platform: RuntimePlatform.OSXEditor);
+		Knight.GetComponent<KnightMotion>().Freeze();   // stays clear of the pit while its clock runs down
 		KnightInventory inventory = Knight.GetComponent<KnightInventory>();
 		Transform jump = Sprite(HUD.HudSpriteIndex.JumpButton).position.transform;
 		Assert.Equal(new Vector3(0.92f * 1024, 0.1f * 768, 0f), jump.position);
@@ -236,6 +236,7 @@ public class LevelFlowTests
 			(KeyCode.UpArrow, HUD.HudSpriteIndex.SoundGlow), (KeyCode.LeftArrow, HUD.HudSpriteIndex.SoundGlow),
 			(KeyCode.DownArrow, HUD.HudSpriteIndex.PauseGlow), (KeyCode.DownArrow, HUD.HudSpriteIndex.RestartGlow),
 			(KeyCode.RightArrow, HUD.HudSpriteIndex.UpgradeGlow), (KeyCode.UpArrow, HUD.HudSpriteIndex.PauseGlow),
+			(KeyCode.RightArrow, HUD.HudSpriteIndex.NextLevelGlow), (KeyCode.LeftArrow, HUD.HudSpriteIndex.RestartGlow),
 		};
 		HUD.HudSpriteIndex[] glows = { HUD.HudSpriteIndex.LevelSelectGlow, HUD.HudSpriteIndex.NextLevelGlow, HUD.HudSpriteIndex.UpgradeGlow,
 			HUD.HudSpriteIndex.PauseGlow, HUD.HudSpriteIndex.RestartGlow, HUD.HudSpriteIndex.SoundGlow };
@@ -243,7 +244,6 @@ public class LevelFlowTests
 			Press(move.key);
 			Assert.Equal(new[] { move.glow }, glows.Where(g => Shown(g)).ToArray());
 		}
-		Press(KeyCode.DownArrow);
 		Press(KeyCode.RightArrow);
 		Press(KeyCode.Space);   // Upgrade
 		Assert.Contains("android: setGameState(\"playing\")", log);
@@ -265,7 +265,7 @@ public class LevelFlowTests
 		Assert.True(Shown(HUD.HudSpriteIndex.NextLevel, HUD.HudSpriteIndex.Restart, HUD.HudSpriteIndex.LevelSelect));
 		Assert.False(Shown(HUD.HudSpriteIndex.JumpButton));
 		Ordered("android: showAwardItemDialog(\"weapon_wooden_sword\", true)", "android: showItemRequiredDialog(\"weapon\")");
-		Find("Level End").SendMessage("OnTriggerEnter", Knight.collider);   // fires once: its collider is off
+		Assert.False(Find("Level End").collider.enabled);   // fires once
 		Assert.Equal(1, Results());
 
 		GameProgression.Instance.EquipAndContinue("weapon");   // the native dialog's answer

@@ -34,19 +34,6 @@ public class MenuTests
 		if (!intro) Go(() => GameProgression.Instance.GoToLevelSelect());
 	}
 
-	/// <summary>Level select as the very first scene after the progress given, so there is no previous scene.</summary>
-	static void Direct (Action<InventoryManager> saved) {
-		TestSupport.Fresh();
-		Scenes.RegisterAll();
-		for (int i = 6; i < 58; i++) EngineHost.RegisterScene(i, "Level " + i, () => { });
-		GameProgression progression = new GameObject("Game Progression").AddComponent<GameProgression>();
-		InventoryManager.Instance.SetWorldLock(0, false);
-		saved(InventoryManager.Instance);
-		progression.ContinueGame();
-		EngineHost.LoadFirstScene(2);
-		EngineHost.Step();
-	}
-
 	/// <summary>Steps through a load; the play button of a gameplay level waits for Space.</summary>
 	static void Go (Action start) {
 		start();
@@ -201,6 +188,8 @@ public class MenuTests
 		Assert.Equal(Enumerable.Range(0, 13).SelectMany(l => Enumerable.Repeat(l, 6)), pieces.Select(p => p.index).OrderBy(i => i));
 		Assert.Equal(Enumerable.Range(0, 13), Find("Book 1").GetComponentsInChildren<LevelSelectButtonMarker>().Select(m => m.GetComponent<LevelSelectButton>().index).OrderBy(i => i));
 		Assert.Equal("Unlocked Piece 0", Tile(0, 1)[0]);
+		LevelBook book = Find("Book 1").GetComponentInChildren<LevelBook>();
+		Assert.All(book.lockedNodes.Concat(book.lockedNodesKnightmare), t => Assert.False(t.gameObject.activeSelf));
 
 		Complete(InventoryManager.Instance, 7, 0);
 		Find("Level Select Controller").GetComponent<LevelSelectController>().InventoryChanged();
@@ -267,8 +256,9 @@ public class MenuTests
 		Assert.Contains("android: showAchievementDetails(\"booked2\", false, false)", log);
 		Assert.Equal(6f, Cam.x, 3);
 
-		Press(KeyCode.Escape, 40);
+		Press(KeyCode.Escape);
 		Assert.True(Playing("cancel"));
+		EngineHost.Step(40);
 		At(new Vector3(7.5f, 0f, -16f));
 		Assert.NotNull(Find("Picker Controller"));
 		Press(KeyCode.Escape);
@@ -304,15 +294,14 @@ public class MenuTests
 		Assert.NotNull(Find("Level Select Finger"));
 
 		Action<InventoryManager> worldOneDone = inventory => { for (int l = 0; l < 12; l++) Complete(inventory, 6 + l, 0); };
-		Direct(worldOneDone);   // the next world, locked: its closed book
+		Boot(worldOneDone);   // from the title, the next world is locked: its closed book
 		At(new Vector3(10f, 0f, -10f));
 		Assert.Null(Find("Level Select Finger"));
 
-		GameProgression.Instance.GoToLevel(0, 11);   // after the boss of the completed world: glide to the next book
-		for (int i = 0; i < 10 && Application.loadedLevel != 17; i++) EngineHost.Step();
-		EngineHost.Step(5);
+		Go(() => GameProgression.Instance.GoToLevel(0, 11));   // after the boss of the completed world: glide to the next book
 		GameProgression.Instance.GoToLevelSelect();
-		EngineHost.Step(3);
+		for (int i = 0; i < 300 && Find("Level Select Controller") == null; i++) EngineHost.Step();
+		EngineHost.Step(2);
 		Assert.InRange(Cam.x, 0f, 9.9f);
 		EngineHost.Step(30);
 		At(new Vector3(10f, 0f, -10f));

@@ -58,6 +58,7 @@ public class LevelBook : MonoBehaviour {
 		DisableNodes(ranks);
 		DisableNodes(cards);
 		DisableNodes(unlockedNodesKnightmare);
+		DisableNodes(lockedNodesKnightmare);
 		DisableNodes(ranksKnightmare);
 		DisableNodes(cardsKnightmare);
 		coin.gameObject.SetActive(false);

@@ -80,7 +80,7 @@ public class LevelSelectController : MonoBehaviour {
 		}
 		else {
 			// If coming from an existing level scene...
-			if (gameProgression.GetPreviousSceneIndex() > 0) {
+			if (gameProgression.GetPreviousSceneIndex() >= (int)GameProgression.Levels.Level1_1) {
 				if (gameProgression.IsBossLevel(gameProgression.GetPreviousSceneIndex()) &&
 					gameProgression.IsWorldCompleted(lastPlayedWorld)) {
 					// After a boss level that completed its world, the view stays on the closed
