@@ -246,8 +246,7 @@ public class KnightTests
 		player.clips = new[] { Clip("wind", 20f) };
 		player.loop = true;
 		ambient.SetActive(true);
-		Step(2);
-		Assert.False(ambient.audio.isPlaying);
+		Assert.False(Until(() => ambient.audio.isPlaying, 3));
 		InventoryManager.Instance.SetSoundOn(true);
 		Director.ToggleSound();
 		Step();

@@ -159,8 +159,7 @@ public class AudioChannelBank : MonoBehaviour {
 	
 	void Update()
 	{
-		// This field starts false and only ToggleSound sets it, so no 3D updates happen before
-		// ToggleSound(true).
+		// Only ToggleSound sets this field, so no 3D updates happen while sound is off.
 		if(soundEnabled) {
 			int channelCount = channelsIn3D.Count;
 	

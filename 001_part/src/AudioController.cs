@@ -80,20 +80,20 @@ public class AudioController : MonoBehaviour {
 	public void FadeOut() {
 		if(currentVolume != 0.0f)
 		{
-			StartCoroutine(AdjustVolume());
+			StartCoroutine(AdjustVolume(-1.0f));
 		}
 	}
 	
 	public void FadeIn() {
 		if(currentVolume != 1.0f)
 		{
-			StartCoroutine(AdjustVolume());
+			StartCoroutine(AdjustVolume(1.0f));
 		}
 	}
 	
 	float maxVolume;
 	
-	IEnumerator AdjustVolume() {
+	IEnumerator AdjustVolume(float direction) {
 		float startTime = Time.time;
 		
 		fading = true;
@@ -114,9 +114,9 @@ public class AudioController : MonoBehaviour {
 		
 		while(Time.time < startTime + fadeSpeed)
 		{
-			// Each frame removes deltaTime/fadeSpeed: with fadeSpeed 1 and 0.016 s frames, 0.016
-			// per frame, about 1.0 over a second.
-			currentVolume -= Mathf.Clamp(Time.deltaTime / fadeSpeed, 0.0f, 1.0f);
+			// Each frame moves deltaTime/fadeSpeed in the fade's direction: with fadeSpeed 1 and
+			// 0.016 s frames, 0.016 per frame, about 1.0 over a second.
+			currentVolume = Mathf.Clamp01(currentVolume + direction * Time.deltaTime / fadeSpeed);
 			source.volume = currentVolume;
 			
 			yield return null;

@@ -25,9 +25,9 @@ public class AudioDirector : MonoBehaviour {
 		// Lets the bank call Fake3DSound for its 3D channels.
 		audioBank.Director = this;
 		
-		// Only this flag comes from the inventory; the bank's own flag changes only through
-		// ToggleSound().
+		// The bank takes the same flag, so its 3D channels are updated from the start.
 		soundEnabled = InventoryManager.Instance.GetSoundOn();
+		audioBank.ToggleSound(soundEnabled);
 	}
 	
 	private bool soundEnabled = true;

@@ -494,7 +494,7 @@ public class GameProgression : MonoBehaviour
 			int worldIndex;
 			int levelIndex;
 			CalculateWorldLevel(index - (int)Levels.Level1_1, out worldIndex, out levelIndex);
-			PlatformTools.Instance.ShowTextDisplay(worldIndex, index - (int)Levels.Level1_1);
+			PlatformTools.Instance.ShowTextDisplay(worldIndex, levelIndex);
 		}
 		
 		//Reset Input.

@@ -459,7 +459,7 @@ public class HUD : MonoBehaviour {
 			if(left) {
 				prevSelection = HudSpriteIndex.LevelSelect;
 			} else if(right) {
-				prevSelection = HudSpriteIndex.NextLevel;
+				prevSelection = sprites[(int)HudSpriteIndex.NextLevel].Visible ? HudSpriteIndex.NextLevel : HudSpriteIndex.Upgrade;
 			} else if(down) {
 				prevSelection = HudSpriteIndex.Restart;
 			} else if(up && showSound) {

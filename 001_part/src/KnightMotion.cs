@@ -461,6 +461,7 @@ public class KnightMotion : MonoBehaviour {
 					rigidbody.velocity += Vector3.Scale(wallJumpForce, transform.right + transform.up);
 					rigidbody.drag = 0f;
 					currentStyle = MovementStyle.Normal;
+					SetState(State.Jump);
 					Logger.Log("Wall jumped! " + Time.time);
 				}
 				else if (!doubleJumped && doubleJumpActive) {
