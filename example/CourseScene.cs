@@ -59,13 +59,10 @@ namespace Example
 			CourseHit("Pit Camera Stop", new Vector3(23f, -1f, 0f), new Vector3(6f, 2f, 4f), HitRecord.HitType.DisconnectCamera);
 			CourseHit("Pit", new Vector3(23f, -6f, 0f), new Vector3(6f, 2f, 4f), HitRecord.HitType.Pit);
 			for (int i = 0; i < 3; i++) {
-				CourseHit("Coin" + i, new Vector3(3f + 1.5f * i, 1f, 0f), new Vector3(0.6f, 0.6f, 1f), HitRecord.HitType.Coin).tag = "Coin";
+				CourseHit("Coin" + i, new Vector3(3f + 1.5f * i, 1f, 0f), new Vector3(0.6f, 0.6f, 1f), HitRecord.HitType.Coin).AddComponent<CoursePickup>().tag = "Coin";
 			}
-			CourseHit("Wind-up Key", new Vector3(9f, 1f, 0f), new Vector3(0.6f, 0.6f, 1f), HitRecord.HitType.WindUpKey);
-			CourseHit("Secret Gear", new Vector3(16f, 4.5f, 0f), new Vector3(1f, 1f, 1f), HitRecord.HitType.Gear);
-			foreach (GameObject pickup in GameObject.FindGameObjectsWithTag("Coin")) pickup.AddComponent<CoursePickup>();
-			GameObject.Find("Wind-up Key").AddComponent<CoursePickup>();
-			GameObject.Find("Secret Gear").AddComponent<CoursePickup>();
+			CourseHit("Wind-up Key", new Vector3(9f, 1f, 0f), new Vector3(0.6f, 0.6f, 1f), HitRecord.HitType.WindUpKey).AddComponent<CoursePickup>();
+			CourseHit("Secret Gear", new Vector3(16f, 4.5f, 0f), new Vector3(1f, 1f, 1f), HitRecord.HitType.Gear).AddComponent<CoursePickup>();
 			CourseHit("Enemy", new Vector3(58f, 3f, 0f), new Vector3(1f, 2f, 1f), HitRecord.HitType.Enemy);
 			CourseGate(new Vector3(64f, 2f, 0f));
 			GameObject knight = CourseKnight(new Vector3(0f, 1f, 0f));

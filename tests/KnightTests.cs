@@ -43,7 +43,7 @@ public class KnightTests
 	}
 
 	[Fact]
-	public void RunsUpTheSlopeJumpsWallSlidesAndTheCameraFollows () {
+	public void RunsUpTheSlopeJumpsWallSlidesSlidesUnderTheCeilingAndTheCameraFollows () {
 		Course(36f);
 		Step(120);
 		Assert.InRange(Position.x, 47f, 50f);
@@ -60,6 +60,14 @@ public class KnightTests
 		Inventory.JumpAllowed = false;
 		Press(KeyCode.Space);
 		Assert.True(Motion.Grounded);
+		Knight.transform.position = new Vector3(56.5f, 3f, 0f);
+		EngineHost.SetKey(KeyCode.DownArrow, true);
+		Step(2);
+		EngineHost.SetKey(KeyCode.DownArrow, false);
+		Step(40);
+		Assert.Equal(KnightMotion.MovementStyle.Slide, Motion.Style);
+		Assert.True(Until(() => Motion.Style == KnightMotion.MovementStyle.Normal, 60));
+		Assert.InRange(Position.x, 48.5f, 50f);
 	}
 
 	[Fact]
@@ -117,7 +125,7 @@ public class KnightTests
 	}
 
 	[Fact]
-	public void AnEnemyKillsUnlessTheShieldOrSwordHandlesItAndFireWindsTheKey () {
+	public void AnEnemyKillsAndTheShieldBlocksFireWhichWindsTheKey () {
 		Course(54f, 3f);
 		Assert.True(Until(() => Motion.Style == KnightMotion.MovementStyle.Death, 90));
 		Assert.True(Knight.rigidbody.velocity.x < 0f && Knight.rigidbody.velocity.y > 0f);
@@ -251,16 +259,37 @@ public class KnightTests
 		Director.ToggleSound();
 		Step();
 		Assert.True(channel.isPlaying && ambient.audio.isPlaying);
-		AudioController near = LoopingSource(knight.transform.position + Vector3.right * 3f), far = LoopingSource(knight.transform.position + Vector3.right * 8f);
+		GameObject birds = new GameObject("Birds");
+		birds.AddComponent<AudioSource>().volume = 0.5f;
+		birds.audio.priority = 64;
+		AmbientAudioPlayer chirps = birds.AddComponent<AmbientAudioPlayer>();
+		chirps.clips = new[] { Clip("chirp", 0.5f), Clip("tweet", 0.5f) };
+		Step();
+		AudioSource chirp = Director.GetComponents<AudioSource>().First(s => s.isPlaying && (s.clip.name == "chirp" || s.clip.name == "tweet"));
+		Assert.True(chirp.volume == 0.5f && chirp.priority == 64);
+		AudioSource bell = new GameObject("Bell").AddComponent<AudioSource>();
+		bell.transform.position = knight.transform.position + Vector3.left * 7f;
+		bell.minDistance = 2f;
+		bell.maxDistance = 12f;
+		Director.PlayOneShot3D(Clip("bell", 5f), bell, false);
+		Step();
+		AudioSource bellChannel = Director.GetComponents<AudioSource>().First(s => s.clip?.name == "bell");
+		Assert.True(bellChannel.isPlaying);
+		Assert.Equal(0.5f, bellChannel.volume, 3);
+		Assert.Equal(-0.5f, bellChannel.pan, 3);
+		AudioClip hum = Clip("hum", 2f);
+		AudioController near = LoopingSource(knight.transform.position + Vector3.right * 3f, hum), far = LoopingSource(knight.transform.position + Vector3.right * 8f, hum);
 		Step(2);
 		Assert.True(near.source.isPlaying && !far.source.isPlaying);
 		near.FadeOut();
 		Step(70);
-		Assert.True(near.source.volume <= 0f && !far.source.isPlaying);
+		Assert.True(!near.source.isPlaying && near.source.volume == 0f && far.source.isPlaying);
+		near.FadeIn();
+		Step(70);
+		Assert.True(near.source.isPlaying && near.source.volume == 1f && !far.source.isPlaying);
 	}
 
-	static AudioClip hum = Clip("hum", 2f);
-	static AudioController LoopingSource (Vector3 position) {
+	static AudioController LoopingSource (Vector3 position, AudioClip hum) {
 		GameObject go = new GameObject("Hum");
 		go.SetActive(false);
 		go.transform.position = position;

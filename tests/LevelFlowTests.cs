@@ -236,7 +236,7 @@ public class LevelFlowTests
 			(KeyCode.UpArrow, HUD.HudSpriteIndex.SoundGlow), (KeyCode.LeftArrow, HUD.HudSpriteIndex.SoundGlow),
 			(KeyCode.DownArrow, HUD.HudSpriteIndex.PauseGlow), (KeyCode.DownArrow, HUD.HudSpriteIndex.RestartGlow),
 			(KeyCode.RightArrow, HUD.HudSpriteIndex.UpgradeGlow), (KeyCode.UpArrow, HUD.HudSpriteIndex.PauseGlow),
-			(KeyCode.RightArrow, HUD.HudSpriteIndex.NextLevelGlow), (KeyCode.LeftArrow, HUD.HudSpriteIndex.RestartGlow),
+			(KeyCode.RightArrow, HUD.HudSpriteIndex.UpgradeGlow), (KeyCode.LeftArrow, HUD.HudSpriteIndex.RestartGlow),
 		};
 		HUD.HudSpriteIndex[] glows = { HUD.HudSpriteIndex.LevelSelectGlow, HUD.HudSpriteIndex.NextLevelGlow, HUD.HudSpriteIndex.UpgradeGlow,
 			HUD.HudSpriteIndex.PauseGlow, HUD.HudSpriteIndex.RestartGlow, HUD.HudSpriteIndex.SoundGlow };

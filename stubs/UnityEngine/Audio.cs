@@ -25,6 +25,7 @@ namespace UnityEngine {
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
 		internal void Advance(float dt) {
 			if (!isPlaying) return;
+			if (clip == null) { Stop(); return; }
 			time += dt;
 			if (time < clip.length) return;
 			if (loop && clip.length > 0f) time %= clip.length;
