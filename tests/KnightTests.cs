@@ -338,6 +338,19 @@ public class KnightTests
 	}
 
 	[Fact]
+	public void AWallAheadInTheAirGivesAWallJumpAwayFromIt () {
+		Course(67f, 3f);
+		Step();
+		Press(KeyCode.Space);
+		Assert.True(Until(() => Position.x > 70.6f, 60));
+		Press(KeyCode.Space);
+		Step(10);
+		Assert.True(Knight.transform.right.x < -0.99f);
+		Assert.NotEqual(KnightMotion.MovementStyle.WallSlide, Motion.Style);
+		Assert.True(Knight.rigidbody.velocity.x < -1f && Position.x < 71.2f, "moved away from the wall: " + Position);
+	}
+
+	[Fact]
 	public void DoubleJumpWaitsForItsDelayAndTheSwordCountsOnlyThroughItsVolume () {
 		Course(27f);
 		Motion.doubleJumpActivationDelay = 0.2f;
