@@ -86,13 +86,13 @@ public class LevelFlowTests
 		Boot();
 		Enter(() => GameProgression.Instance.GoToLevel(6));
 		log.Clear();
-		GameProgression.Instance.GoToLevel(7);
+		GameProgression.Instance.GoToLevel(20);
 		Assert.Equal(0f, Time.timeScale);
 		EngineHost.Step(15);
 		Assert.True(Iris.Animating);
 		Assert.InRange(Iris.iris.localScale.x, 0.9f, 1.1f);   // half of openScale 2 after 0.25 of 0.5 real seconds
 		Until(() => Play.activeSelf);
-		Assert.Equal(7, Application.loadedLevel);
+		Assert.Equal(20, Application.loadedLevel);
 		EngineHost.Step(60);
 		Assert.Equal(0f, Time.timeScale);
 		Press(KeyCode.Space);
@@ -100,7 +100,7 @@ public class LevelFlowTests
 		Assert.Equal(Flow.TimeScale, Time.timeScale);
 		Until(() => !GameProgression.Instance.LoadInProgress());
 		Assert.False(Iris.iris.gameObject.activeSelf);
-		Ordered("android: hideNotes()", "Iris out", "android: showLoading()", "android: showTextDisplay(0, 1)", "Loaded!",
+		Ordered("android: hideNotes()", "Iris out", "android: showLoading()", "android: showTextDisplay(1, 2)", "Loaded!",
 			"android: hideLoading()", "Play button shown", "Play button hidden", "android: hideTextDisplay()", "Iris in");
 		Assert.NotNull(Find("HUD"));
 	}
@@ -153,21 +153,20 @@ public class LevelFlowTests
 		EngineHost.Step();
 		Assert.NotEqual(spin, Hud.gearSpiral.localRotation);
 
+		AnimPlayer player = new GameObject("Torch").AddComponent<AnimPlayer>();
+		player.spriteMan = Hud.spriteMan;
+		player.randomizeStartFrame = false;
+		SpriteDefinition flame = new SpriteDefinition { position = player.gameObject, frameCount = 4, framesPerSecond = 10f };
+		player.sprites = new[] { flame };
+		EngineHost.Step(1 + 6 * 5);
+		Assert.Equal(1, flame.CurrentFrame);   // five frames a tenth of a second each pass, wrapping after 4
+
 		Until(() => inventory.TimeOver);
 		EngineHost.Step();
 		Assert.True(Hud.windDownMesh.activeSelf);
 		Assert.True(Hud.grayTint.activeSelf);
 		Assert.False(Shown(HUD.HudSpriteIndex.JumpButton));
 		Assert.Equal(2, Sprite(HUD.HudSpriteIndex.PauseButton).CurrentFrame);
-
-		AnimPlayer player = new GameObject("Torch").AddComponent<AnimPlayer>();
-		player.spriteMan = Hud.spriteMan;
-		player.randomizeStartFrame = false;
-		SpriteDefinition flame = new SpriteDefinition { position = player.gameObject, frameCount = 4, framesPerSecond = 10f };
-		player.sprites = new[] { flame };
-		Time.timeScale = 1f;
-		EngineHost.Step(1 + 6 * 5);
-		Assert.Equal(1, flame.CurrentFrame);   // five frames a tenth of a second each pass, wrapping after 4
 	}
 
 	[Fact]
