@@ -26,7 +26,7 @@ namespace Example
 
 		public static void BuildTitle () {
 			MenuCamera(new Vector3(0f, 0f, -10f));
-			new GameObject("Intro Controller").AddComponent<IntroController>().autoPlayTime = 6f;
+			new GameObject("Intro Controller").AddComponent<IntroController>().autoPlayTime = 4f;
 		}
 
 		public static void BuildLevelSelect () {

@@ -104,7 +104,7 @@ public class MenuTests
 		string[] steps = { "android: showIntroView()", "android: setIntroViewStep(0)", "android: setIntroViewStep(1)", "android: setIntroViewStep(2)" };
 		int[] at = steps.Select(s => log.IndexOf(s)).ToArray();
 		Assert.True(at[0] >= 0 && at[0] < at[1] && at[1] < at[2] && at[2] < at[3]);
-		Assert.InRange(logFrames[at[3]] - logFrames[at[1]], 359, 362);   // two steps of 3 s each on scaled time
+		Assert.InRange(logFrames[at[3]] - logFrames[at[1]], 239, 242);   // two steps of 2 s each on scaled time
 		Assert.False(Find("Music Controller").GetComponent<AudioSource>().isPlaying);
 		EngineHost.Step(120);
 		Assert.Equal(0f, Time.timeScale);
