@@ -50,7 +50,11 @@ namespace Example
 			while ((line = Console.ReadLine()) != null) {
 				List<string> words = Split(line);
 				if (words.Count == 0) continue;
-				if (!Run(words)) break;
+				try {
+					if (!Run(words)) break;
+				} catch (Exception e) when (e is ArgumentException || e is FormatException) {
+					Console.WriteLine("bad command: " + line + " (" + e.Message + ")");
+				}
 			}
 			return 0;
 		}

@@ -16,7 +16,6 @@ namespace JsonFx.Json {
 
 	public static class JsonReader {
 		public static T Deserialize<T>(string value) => JsonSerializer.Deserialize<T>(value, JsonWriter.Options);
-		public static object Deserialize(string value) => JsonSerializer.Deserialize<object>(value, JsonWriter.Options);
 	}
 
 	// Values typed object come back as bool, int, float (double when a float would lose digits), string,

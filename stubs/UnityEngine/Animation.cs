@@ -1,17 +1,15 @@
 // Stands in for Unity's legacy animation: Animation, AnimationState, AnimationClip. Nothing is posed: a playing state's
 // time advances each frame (Simulation.cs); a looping one wraps, any other stops at its end (normalizedTime exactly 1)
 // and stays playing there until it is stopped.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4 }
+	public enum AnimationBlendMode { Blend = 0 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
 	public class AnimationClip : Object {
 		public float length { get; set; }
-		public float frameRate = 60f;
 		public WrapMode wrapMode;
 	}
 
@@ -27,30 +25,23 @@ namespace UnityEngine {
 		internal readonly List<(Transform mix, bool recursive)> mixingTransforms = new List<(Transform, bool)>();
 		public float length => clip != null ? clip.length : 0f;
 		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
-		public void AddMixingTransform(Transform mix) => AddMixingTransform(mix, true);
 		public void AddMixingTransform(Transform mix, bool recursive) => mixingTransforms.Add((mix, recursive));
-		public void RemoveMixingTransform(Transform mix) => mixingTransforms.RemoveAll(m => m.mix == mix);
 	}
 
-	public class Animation : Behaviour, IEnumerable {
+	public class Animation : Behaviour {
 		internal readonly List<AnimationState> states = new List<AnimationState>();
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 
 		public AnimationState this[string name] => states.Find(s => s.name == name);
-		public int GetClipCount() => states.Count;
-		public IEnumerator GetEnumerator() => new List<AnimationState>(states).GetEnumerator();
 		public void AddClip(AnimationClip clip, string newName) {
 			states.RemoveAll(s => s.name == newName);
 			states.Add(new AnimationState { clip = clip, name = newName, wrapMode = clip != null ? clip.wrapMode : WrapMode.Default });
 		}
-		public void RemoveClip(string clipName) => states.RemoveAll(s => s.name == clipName);
 
 		public bool isPlaying => states.Exists(s => s.enabled);
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
 		public bool Play() => clip != null ? Play(clip.name) : states.Count > 0 && Play(states[0].name);
-		public bool Play(PlayMode mode) => Play();
 		public bool Play(string animation) => Play(animation, PlayMode.StopSameLayer);
 		public bool Play(string animation, PlayMode mode) {
 			AnimationState s = this[animation];
@@ -61,11 +52,8 @@ namespace UnityEngine {
 			s.weight = 1f;
 			return true;
 		}
-		public void CrossFade(string animation) => CrossFade(animation, 0.3f);
 		public void CrossFade(string animation, float fadeLength) => CrossFade(animation, fadeLength, PlayMode.StopSameLayer);
 		public void CrossFade(string animation, float fadeLength, PlayMode mode) => Play(animation, mode);
-		public void Blend(string animation) => Blend(animation, 1f, 0.3f);
-		public void Blend(string animation, float targetWeight) => Blend(animation, targetWeight, 0.3f);
 		public void Blend(string animation, float targetWeight, float fadeLength) {
 			AnimationState s = this[animation];
 			if (s == null) return;
@@ -74,9 +62,7 @@ namespace UnityEngine {
 		}
 		public void Stop() { foreach (AnimationState s in states) { s.enabled = false; s.time = 0f; } }
 		public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; } }
-		public void Rewind() { foreach (AnimationState s in states) s.time = 0f; }
 		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
-		public void Sample() { }
 		internal void Advance(float dt) {
 			foreach (AnimationState s in states) {
 				if (!s.enabled) continue;

@@ -67,11 +67,6 @@ namespace UnityEngine {
 		}
 
 		public static void RegisterScene(int index, string name, Action build) => scenes[index] = (name, build);
-		internal static int SceneCount => scenes.Count;
-		internal static int SceneIndex(string name) {
-			foreach (var s in scenes) if (s.Value.name == name) return s.Key;
-			return -1;
-		}
 		public static void LoadFirstScene(int index) {
 			SetLevel(index);
 			Build(index);

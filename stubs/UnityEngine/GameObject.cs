@@ -12,7 +12,6 @@ namespace UnityEngine {
 		public int layer;
 		public Transform transform { get; private set; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components) {
 			this.name = name;
 			transform = new Transform();
@@ -77,9 +76,6 @@ namespace UnityEngine {
 		public Rigidbody rigidbody => GetComponent<Rigidbody>();
 		public Collider collider => GetComponent<Collider>();
 		public Renderer renderer => GetComponent<Renderer>();
-		public Camera camera => GetComponent<Camera>();
-		public Light light => GetComponent<Light>();
-		public ParticleEmitter particleEmitter => GetComponent<ParticleEmitter>();
 
 		public static GameObject Find(string name) {
 			string[] path = name.Trim('/').Split('/');
@@ -96,7 +92,6 @@ namespace UnityEngine {
 			foreach (GameObject go in EngineHost.SceneObjects()) if (go.tag == tag && go.activeInHierarchy) return go;
 			return null;
 		}
-		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
 		public static GameObject[] FindGameObjectsWithTag(string tag) {
 			var found = new List<GameObject>();
 			foreach (GameObject go in EngineHost.SceneObjects()) if (go.tag == tag && go.activeInHierarchy) found.Add(go);
@@ -105,25 +100,16 @@ namespace UnityEngine {
 
 		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
 		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 		public void SendMessage(string methodName, object value, SendMessageOptions options) {
 			if (!EngineHost.Deliver(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 		public void SendMessageUpwards(string methodName) => SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver);
 		public void SendMessageUpwards(string methodName, object value) => SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver);
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) => SendMessageUpwards(methodName, null, options);
 		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) {
 			bool received = false;
 			for (Transform t = transform; t != null; t = t.parent) received |= EngineHost.Deliver(t.gameObject, methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		public void BroadcastMessage(string methodName, object value) => BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) {
-			bool received = false;
-			foreach (Transform t in GetComponentsInChildren<Transform>()) received |= EngineHost.Deliver(t.gameObject, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 	}
 }

@@ -14,9 +14,6 @@ namespace UnityEngine {
 	public class AsyncOperation : YieldInstruction {
 		readonly int startFrame = Time.frameCount;
 		public bool isDone => Time.frameCount > startFrame;
-		public float progress => isDone ? 1f : 0f;
-		public bool allowSceneActivation = true;
-		public int priority;
 	}
 
 	public sealed class Coroutine : YieldInstruction {
@@ -34,16 +31,8 @@ namespace UnityEngine {
 		internal readonly List<(string method, float due, float repeat, int frame)> invokes = new List<(string, float, float, int)>();
 
 		internal override void EngineAwake() => EngineHost.CallMessage(this, "Awake");
-		public bool useGUILayout = true;
-		public static void print(object message) => Debug.Log(message);
 
 		public Coroutine StartCoroutine(IEnumerator routine) => StartCoroutine(routine, null);
-		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-		public Coroutine StartCoroutine(string methodName, object value) {
-			object r = EngineHost.Invoke(this, methodName, value, out bool found);
-			if (!found) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			return StartCoroutine(r as IEnumerator, methodName);
-		}
 		Coroutine StartCoroutine(IEnumerator routine, string methodName) {
 			if (!gameObject.activeInHierarchy) {
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
@@ -54,9 +43,6 @@ namespace UnityEngine {
 			Advance(c);
 			return c;
 		}
-		public void StopCoroutine(string methodName) { foreach (Coroutine c in coroutines.FindAll(c => c.methodName == methodName)) End(c); }
-		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in coroutines.FindAll(c => c.routine == routine)) End(c); }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) End(routine); }
 		public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) End(c); }
 		void End(Coroutine c) { c.done = true; coroutines.Remove(c); }
 
@@ -85,9 +71,6 @@ namespace UnityEngine {
 		public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0f);
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => invokes.Add((methodName, Time.time + time, repeatRate, Time.frameCount));
 		public void CancelInvoke() => invokes.Clear();
-		public void CancelInvoke(string methodName) => invokes.RemoveAll(i => i.method == methodName);
-		public bool IsInvoking() => invokes.Count > 0;
-		public bool IsInvoking(string methodName) => invokes.Exists(i => i.method == methodName);
 
 		// One frame's coroutine resumptions and due Invokes.
 		internal void RunScheduled() {

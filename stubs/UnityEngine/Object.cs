@@ -7,13 +7,10 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine {
 	public class Object {
-		static int nextId;
 		string objectName = "";
-		readonly int instanceId = ++nextId;
 		internal bool destroyed;
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
-		public int GetInstanceID() => instanceId;
 		public override string ToString() => name + " (" + GetType().FullName + ")";
 
 		internal static bool Alive(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
@@ -25,8 +22,6 @@ namespace UnityEngine {
 		public static bool operator !=(Object a, Object b) => !(a == b);
 
 		public static void Destroy(Object obj) => EngineHost.QueueDestroy(obj, 0f);
-		public static void Destroy(Object obj, float t) => EngineHost.QueueDestroy(obj, t);
-		public static void DestroyImmediate(Object obj) => EngineHost.DestroyNow(obj);
 		public static void DontDestroyOnLoad(Object target) {
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
 			if (go != null) go.keepOnLoad = true;
@@ -43,12 +38,6 @@ namespace UnityEngine {
 		}
 		public static Object FindObjectOfType(Type type) { Object[] all = FindObjectsOfType(type); return all.Length > 0 ? all[0] : null; }
 		public static T[] FindObjectsOfType<T>() where T : Object => Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o);
-		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-
-		public static Object Instantiate(Object original) {
-			Transform t = (original as GameObject)?.transform ?? (original as Component)?.transform;
-			return t == null ? Instantiate(original, Vector3.zero, Quaternion.identity) : Instantiate(original, t.position, t.rotation);
-		}
 
 		// Deep clone of the hierarchy; references into the cloned hierarchy are remapped to their clones,
 		// references outside it are kept, [Serializable] plain objects, arrays and lists are copied, [NonSerialized] fields are not.

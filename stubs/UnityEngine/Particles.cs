@@ -5,13 +5,11 @@ using System.Collections.Generic;
 namespace UnityEngine {
 	public class ParticleEmitter : Component {
 		public bool emit = true, enabled = true;
-		public float minSize = 0.1f, maxSize = 0.1f, minEnergy = 3f, maxEnergy = 3f, minEmission = 50f, maxEmission = 50f;
+		public float minEnergy = 3f, maxEnergy = 3f, minEmission = 50f, maxEmission = 50f;
 		readonly List<float> lives = new List<float>();
 		float due;
 		public int particleCount => lives.Count;
-		public void Emit() => Emit(Mathf.RoundToInt((minEmission + maxEmission) * 0.5f));
 		public void Emit(int count) { for (int i = 0; i < count; i++) lives.Add((minEnergy + maxEnergy) * 0.5f); }
-		public void ClearParticles() => lives.Clear();
 		internal void Advance(float dt) {
 			for (int i = lives.Count - 1; i >= 0; i--) if ((lives[i] -= dt) <= 0f) lives.RemoveAt(i);
 			due = emit && enabled ? due + (minEmission + maxEmission) * 0.5f * dt : 0f;

@@ -1,16 +1,11 @@
-// Stands in for Unity's rendering and assets: Camera, Renderer, Material, Shader, Texture2D, TextAsset, Light, Mesh, QualitySettings, SystemInfo, StaticBatchingUtility (plain state).
+// Stands in for Unity's rendering and assets: Camera, Renderer, Material, Shader, Texture2D, TextAsset, Light, QualitySettings, SystemInfo, StaticBatchingUtility (plain state).
 using System.Collections.Generic;
 
 namespace UnityEngine {
 	public class Camera : Behaviour {
 		public bool orthographic;
-		public float orthographicSize = 5f, fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
-		public int cullingMask = -1;
-		public Color backgroundColor;
-		public Rect rect = new Rect(0f, 0f, 1f, 1f);
+		public float orthographicSize = 5f, fieldOfView = 60f, nearClipPlane = 0.3f, depth;
 		public float aspect => (float)Screen.width / Screen.height;
-		public int pixelWidth => Screen.width;
-		public int pixelHeight => Screen.height;
 
 		public static Camera main {
 			get {
@@ -19,7 +14,6 @@ namespace UnityEngine {
 				return null;
 			}
 		}
-		public static Camera[] allCameras => System.Array.ConvertAll(FindObjectsOfType(typeof(Camera)), o => (Camera)o);
 
 		// Ray from the near plane through the screen point (pixels, origin bottom-left).
 		public Ray ScreenPointToRay(Vector3 position) {
@@ -38,20 +32,11 @@ namespace UnityEngine {
 			else { float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); x = p.x / (p.z * h * aspect); y = p.y / (p.z * h); }
 			return new Vector3((x + 1f) * 0.5f * Screen.width, (y + 1f) * 0.5f * Screen.height, p.z);
 		}
-		public Vector3 ScreenToWorldPoint(Vector3 position) {
-			Ray r = ScreenPointToRay(position);
-			float along = orthographic ? position.z - nearClipPlane : position.z / Vector3.Dot(r.direction, transform.forward) - nearClipPlane / Vector3.Dot(r.direction, transform.forward);
-			return r.GetPoint(along);
-		}
 	}
 
-	public class Light : Behaviour {
-		public Color color = Color.white;
-		public float intensity = 1f, range = 10f;
-	}
+	public class Light : Behaviour { }
 
 	public class Renderer : Component {
-		public bool enabled = true, castShadows = true, receiveShadows = true;
 		public Material sharedMaterial;
 		[System.NonSerialized] bool ownMaterial;
 		public Material material {
@@ -61,21 +46,12 @@ namespace UnityEngine {
 			}
 			set { sharedMaterial = value; ownMaterial = true; }
 		}
-		public Material[] sharedMaterials { get { return sharedMaterial != null ? new[] { sharedMaterial } : new Material[0]; } set { sharedMaterial = value.Length > 0 ? value[0] : null; } }
-		public bool isVisible => enabled && gameObject.activeInHierarchy;
-		public Bounds bounds => new Bounds(transform.position, Vector3.zero);
 	}
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer {
 		public Transform[] bones = new Transform[0];
-		public Mesh sharedMesh;
-		public Transform rootBone;
 	}
-	public class MeshFilter : Component {
-		public Mesh sharedMesh;
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
-	}
-	public class Mesh : Object { }
+	public class MeshFilter : Component { }
 
 	public class Shader : Object {
 		public static Shader Find(string name) => new Shader { name = name };
@@ -96,7 +72,6 @@ namespace UnityEngine {
 		}
 		public void SetFloat(string propertyName, float value) => floats[propertyName] = value;
 		public float GetFloat(string propertyName) => floats.TryGetValue(propertyName, out float v) ? v : 0f;
-		public bool HasProperty(string propertyName) => floats.ContainsKey(propertyName);
 	}
 
 	public class Texture : Object {
@@ -107,16 +82,13 @@ namespace UnityEngine {
 	public class Texture2D : Texture {
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		public bool LoadImage(byte[] data) => data != null && data.Length > 0;
-		public void Apply() { }
 	}
 
 	public class TextAsset : Object {
-		public string text = "";
 		public byte[] bytes = new byte[0];
 	}
 
 	public static class StaticBatchingUtility {
-		public static void Combine(GameObject staticBatchRoot) { }
 		public static void Combine(GameObject[] gos, GameObject staticBatchRoot) { }
 	}
 

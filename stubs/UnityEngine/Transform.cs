@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum Space { World = 0, Self = 1 }
-
 	public class Transform : Component, IEnumerable {
 		internal Vector3 localPositionValue, localScaleValue = Vector3.one;
 		internal Quaternion localRotationValue = Quaternion.identity;
@@ -16,7 +14,6 @@ namespace UnityEngine {
 		public Vector3 localPosition { get { return localPositionValue; } set { localPositionValue = value; } }
 		public Quaternion localRotation { get { return localRotationValue; } set { localRotationValue = value; } }
 		public Vector3 localScale { get { return localScaleValue; } set { localScaleValue = value; } }
-		public Vector3 localEulerAngles { get { return localRotationValue.eulerAngles; } set { localRotationValue = Quaternion.Euler(value); } }
 
 		public Vector3 position {
 			get { return parentTransform == null ? localPositionValue : parentTransform.TransformPoint(localPositionValue); }
@@ -26,7 +23,6 @@ namespace UnityEngine {
 			get { return parentTransform == null ? localRotationValue : parentTransform.rotation * localRotationValue; }
 			set { localRotationValue = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale => parentTransform == null ? localScaleValue : Vector3.Scale(parentTransform.lossyScale, localScaleValue);
 		public Vector3 right => rotation * Vector3.right;
 		public Vector3 up => rotation * Vector3.up;
@@ -40,24 +36,14 @@ namespace UnityEngine {
 			Vector3 v = Quaternion.Inverse(localRotationValue) * ((parentTransform == null ? p : parentTransform.InverseTransformPoint(p)) - localPositionValue);
 			return new Vector3(Div(v.x, localScaleValue.x), Div(v.y, localScaleValue.y), Div(v.z, localScaleValue.z));
 		}
-		public Vector3 TransformDirection(Vector3 d) => rotation * d;
 		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 		static float Div(float a, float b) => b == 0f ? 0f : a / b;
 
-		public void Translate(Vector3 v, Space relativeTo = Space.Self) { position += relativeTo == Space.Self ? TransformDirection(v) : v; }
-		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) {
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) localRotationValue = localRotationValue * q; else rotation = q * rotation;
-		}
-		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
 		public void RotateAround(Vector3 point, Vector3 axis, float angle) {
 			Quaternion q = Quaternion.AngleAxis(angle, axis);
 			position = point + q * (position - point);
 			rotation = q * rotation;
 		}
-		public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position, Vector3.up);
-		public void LookAt(Transform target) => LookAt(target.position);
 
 		public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
 		public void SetParent(Transform newParent, bool worldPositionStays = true) {
@@ -82,9 +68,6 @@ namespace UnityEngine {
 		}
 
 		public Transform root { get { Transform t = this; while (t.parentTransform != null) t = t.parentTransform; return t; } }
-		public int childCount => children.Count;
-		public Transform GetChild(int index) => children[index];
-		public bool IsChildOf(Transform other) { for (Transform t = this; t != null; t = t.parentTransform) if (t == other) return true; return false; }
 		public Transform Find(string path) {
 			Transform t = this;
 			foreach (string part in path.Split('/')) {
@@ -95,7 +78,6 @@ namespace UnityEngine {
 			}
 			return t;
 		}
-		public Transform FindChild(string name) => Find(name);
 		public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
 	}
 }
