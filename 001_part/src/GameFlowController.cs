@@ -15,7 +15,6 @@ public class GameFlowController : MonoBehaviour {
 	public float timeScale = 1.0f;
 
 	private bool paused;
-	private bool tutorialActive;
 
 	public float TimeScale {
 		get { return timeScale; }
@@ -29,7 +28,7 @@ public class GameFlowController : MonoBehaviour {
 	/// No tutorial runs in these scripts, so this stays false.
 	/// </summary>
 	public bool TutorialActive {
-		get { return tutorialActive; }
+		get { return false; }
 	}
 
 	/// <summary>

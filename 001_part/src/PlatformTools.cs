@@ -35,7 +35,6 @@ public class PlatformTools
 	private static PlatformTools instance;
 
 	private GraphicsQuality graphicsQuality = GraphicsQuality.High;
-	private LightingQuality lightingQuality = LightingQuality.Normal;
 
 	/// <summary>
 	/// The platform tools of the running platform, made on first use: Android talks to the Java
@@ -232,11 +231,10 @@ public class PlatformTools
 	}
 
 	/// <summary>
-	/// Sets the lighting quality. Only kept here; no native call.
+	/// Sets the lighting quality. Nothing to do here; no native call.
 	/// </summary>
 	public virtual void SetLightingQuality(LightingQuality quality)
 	{
-		lightingQuality = quality;
 	}
 
 	/// <summary>
