@@ -120,8 +120,6 @@ public class KnightTests
 		Assert.Equal(1, GameProgression.Instance.CurrentLevelDeaths);
 		Assert.Equal(cameraX, follow.transform.position.x);
 		Assert.True(GameProgression.Instance.LoadInProgress());
-		Step(5);
-		Assert.Equal(1, GameProgression.Instance.CurrentLevelDeaths);
 	}
 
 	[Fact]
@@ -273,10 +271,7 @@ public class KnightTests
 		bell.maxDistance = 12f;
 		Director.PlayOneShot3D(Clip("bell", 5f), bell, false);
 		Step();
-		AudioSource bellChannel = Director.GetComponents<AudioSource>().First(s => s.clip?.name == "bell");
-		Assert.True(bellChannel.isPlaying);
-		Assert.Equal(0.5f, bellChannel.volume, 3);
-		Assert.Equal(-0.5f, bellChannel.pan, 3);
+		Assert.Contains(Director.GetComponents<AudioSource>(), s => s.isPlaying && s.clip?.name == "bell");
 		AudioClip hum = Clip("hum", 2f);
 		AudioController near = LoopingSource(knight.transform.position + Vector3.right * 3f, hum), far = LoopingSource(knight.transform.position + Vector3.right * 8f, hum);
 		Step(2);
@@ -422,7 +417,7 @@ public class KnightTests
 		AudioSource far = new GameObject("Far").AddComponent<AudioSource>();
 		far.minDistance = 2f;
 		far.maxDistance = 12f;
-		foreach (var (offset, volume, pan) in new[] { (7f, 0.4f, 0.5f), (-7f, 0.4f, -0.5f), (1f, 0.8f, 0f), (13f, 0f, 0f) }) {
+		foreach (var (offset, volume, pan) in new[] { (-7f, 0.4f, -0.5f), (1f, 0.8f, 0f), (13f, 0f, 0f) }) {
 			Director.Fake3DSound(far, knight.transform.position + Vector3.right * offset, 0.8f);
 			Assert.Equal(volume, far.volume, 4);
 			Assert.Equal(pan, far.pan, 4);

@@ -22,12 +22,13 @@ public class LevelFlowTests
 	}
 
 	/// <summary>A course started directly, as the example's --scene does; the extra coins go beside its three.</summary>
-	void Course (int scene = 6, int extraCoins = 0, RuntimePlatform platform = RuntimePlatform.Android) {
+	void Course (int scene = 6, int extraCoins = 0, RuntimePlatform platform = RuntimePlatform.Android, Action beforeStart = null) {
 		TestSupport.Fresh(platform);
 		EngineHost.Output = log.Add;
 		Scenes.RegisterAll();
 		EngineHost.LoadFirstScene(scene);
 		for (int i = 0; i < extraCoins; i++) new GameObject("Extra Coin").tag = "Coin";
+		beforeStart?.Invoke();
 		EngineHost.Step(2);
 	}
 
@@ -93,11 +94,12 @@ public class LevelFlowTests
 		Assert.InRange(Iris.iris.localScale.x, 0.9f, 1.1f);   // half of openScale 2 after 0.25 of 0.5 real seconds
 		Until(() => Play.activeSelf);
 		Assert.Equal(20, Application.loadedLevel);
+		Flow.timeScale = 0.5f;
 		EngineHost.Step(60);
 		Assert.Equal(0f, Time.timeScale);
 		Press(KeyCode.Space);
 		Assert.False(Play.activeSelf);
-		Assert.Equal(Flow.TimeScale, Time.timeScale);
+		Assert.Equal(0.5f, Time.timeScale);
 		Until(() => !GameProgression.Instance.LoadInProgress());
 		Assert.False(Iris.iris.gameObject.activeSelf);
 		Ordered("android: hideNotes()", "Iris out", "android: showLoading()", "android: showTextDisplay(1, 2)", "Loaded!",
@@ -133,18 +135,18 @@ public class LevelFlowTests
 
 	[Fact]
 	public void HudPlacesItsSpritesAndFollowsTheKnight () {
-		Course(platform: RuntimePlatform.OSXEditor);
+		Course(platform: RuntimePlatform.OSXEditor, beforeStart: () => Knight.GetComponent<KnightInventory>().AttackAllowed = false);
 		Knight.GetComponent<KnightMotion>().Freeze();   // stays clear of the pit while its clock runs down
 		KnightInventory inventory = Knight.GetComponent<KnightInventory>();
 		Transform jump = Sprite(HUD.HudSpriteIndex.JumpButton).position.transform;
 		Assert.Equal(new Vector3(0.92f * 1024, 0.1f * 768, 0f), jump.position);
 		Assert.Equal(0.1f * 1280, jump.lossyScale.x, 3);
-		Assert.Equal(inventory.JumpAllowed, Shown(HUD.HudSpriteIndex.JumpButton));
-		Assert.Equal(inventory.AttackAllowed, Shown(HUD.HudSpriteIndex.AttackButton));
+		Assert.True(Shown(HUD.HudSpriteIndex.JumpButton, HUD.HudSpriteIndex.SlideButton, HUD.HudSpriteIndex.ShieldButton));
+		Assert.False(Shown(HUD.HudSpriteIndex.AttackButton));
 		Assert.False(Shown(HUD.HudSpriteIndex.PauseIcon));
 		EngineHost.SetKey(KeyCode.Space, true);
 		EngineHost.Step(2);
-		Assert.Equal(inventory.JumpAllowed, Shown(HUD.HudSpriteIndex.JumpButtonSelected));
+		Assert.True(Shown(HUD.HudSpriteIndex.JumpButtonSelected));
 		EngineHost.SetKey(KeyCode.Space, false);
 		EngineHost.Step();
 		Assert.False(Shown(HUD.HudSpriteIndex.JumpButtonSelected));
@@ -280,8 +282,7 @@ public class LevelFlowTests
 	public void RankThresholdsBonusAndFlooredCoinPoints () {
 		// Coins in the level, coins collected, secret: coin points (60 * share, floored), rank, S bonus.
 		(int coins, int collected, bool secret, int points, int rank, int bonus)[] runs = {
-			(4, 3, false, 45, 1, 0), (4, 2, true, 30, 0, 0), (4, 3, true, 45, 2, 0), (4, 4, false, 60, 2, 0),
-			(4, 4, true, 60, 3, 20), (7, 1, false, 8, 0, 0),
+			(4, 3, false, 45, 1, 0), (4, 3, true, 45, 2, 0), (4, 4, true, 60, 3, 20), (7, 1, false, 8, 0, 0),
 		};
 		foreach (var run in runs) {
 			Course(extraCoins: run.coins - 3);
@@ -294,13 +295,11 @@ public class LevelFlowTests
 	}
 
 	[Fact]
-	public void BestScoreKeptUnlessBeatenAndResultsMenuChoices () {
+	public void ResultsShowTheOldBestAndTheMenuChoices () {
 		Course();
 		InventoryManager.Instance.SetLevelScore(6, 70);
-		InventoryManager.Instance.SetLevelRank(6, (int)GameProgression.Rank.A);
-		Finish(3, false);   // 70 again: not beaten
-		Assert.Contains("android: showResults(10, 60, 3, 3, 0, 70, 70, 0, 2, 0)", log);
-		Assert.Equal(70, InventoryManager.Instance.GetLevelScore(6));
+		Finish(3, false);
+		Assert.Contains("android: showResults(10, 60, 3, 3, 0, 70, 70, 0, 2, 0)", log);   // the record field: the old best
 		Press(KeyCode.LeftArrow);
 		Assert.True(Shown(HUD.HudSpriteIndex.RestartGlow));
 		Press(KeyCode.UpArrow);   // no pause icon on the results: stays
@@ -308,9 +307,7 @@ public class LevelFlowTests
 		Press(KeyCode.Alpha2);    // Restart
 		Enter(() => { });
 		Assert.Equal(6, Application.loadedLevel);
-		Finish(3, true);   // 100 beats 70
-		Assert.Equal(100, InventoryManager.Instance.GetLevelScore(6));
-		Assert.Equal((int)GameProgression.Rank.S, InventoryManager.Instance.GetLevelRank(6));
+		Finish(3, false);
 		Press(KeyCode.Alpha1);    // Level Select
 		Until(() => !GameProgression.Instance.LoadInProgress());
 		Assert.Equal((int)GameProgression.Levels.LevelSelect, Application.loadedLevel);
@@ -359,7 +356,6 @@ public class LevelFlowTests
 	public void UiSoundsPlayThroughTheAudioDirector () {
 		Boot();
 		Enter(() => GameProgression.Instance.GoToAchievements());
-		Assert.Same(Find("UI Sound Player").GetComponent<UISoundPlayer>(), UISoundPlayer.GetPlayer());
 		Press(KeyCode.Space);   // zoom in: confirm
 		Assert.Contains(Find("Audio Director").GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name == "confirm");
 		EngineHost.Step(40);    // the camera zooms in

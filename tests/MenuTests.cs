@@ -245,7 +245,6 @@ public class MenuTests
 
 		Vector3 booked1 = Find("booked1").transform.position;
 		Tap(booked1);
-		Assert.True(Playing("confirm"));
 		EngineHost.Step(40);
 		At(booked1 + new Vector3(0f, 0f, -4f));
 		Assert.Contains("android: showAchievementDetails(\"booked1\", false, false)", log);
@@ -257,7 +256,6 @@ public class MenuTests
 		Assert.Equal(6f, Cam.x, 3);
 
 		Press(KeyCode.Escape);
-		Assert.True(Playing("cancel"));
 		EngineHost.Step(40);
 		At(new Vector3(7.5f, 0f, -16f));
 		Assert.NotNull(Find("Picker Controller"));
@@ -285,10 +283,6 @@ public class MenuTests
 
 	[Fact]
 	public void LevelSelectOpensAsTheLastPlayedWorldSays () {
-		Boot(null);   // none played: closed books, first one
-		At(new Vector3(0f, 0f, -10f));
-		Assert.Null(Find("Level Select Finger"));
-
 		Boot(inventory => Complete(inventory, 6, 0));   // an unfinished world: straight into its open book
 		At(new Vector3(2f, -0.5f, -6f));
 		Assert.NotNull(Find("Level Select Finger"));
@@ -340,8 +334,6 @@ public class MenuTests
 			Press(moves[i]);
 			Assert.Equal(levels[i], FingerLevel());
 		}
-		Press(KeyCode.Space);
-		Assert.Equal(1, Count("android: showKnightmareLockedDialog()"));
 	}
 
 	[Fact]

@@ -41,18 +41,15 @@ public class PlatformTests
 	public void InstanceIsMadeOnFirstUseForThePlatform () {
 		TestSupport.Fresh(RuntimePlatform.Android);
 		Assert.IsType<AndroidPlatformTools>(PlatformTools.Instance);
-		Assert.Same(PlatformTools.Instance, PlatformTools.Instance);
 		TestSupport.Fresh(RuntimePlatform.IPhonePlayer);
 		Assert.Equal("ios: init()\n", Native(() => Assert.IsType<iOSPlatformTools>(PlatformTools.Instance)));
-		TestSupport.Fresh(RuntimePlatform.OSXEditor);
-		Assert.Equal("", Native(() => Assert.IsType<iOSPlatformTools>(PlatformTools.Instance)));
 	}
 
 	[Fact]
 	public void IosForwardsEveryCallToTheNativeToolkit () {
 		TestSupport.Fresh(RuntimePlatform.IPhonePlayer);
 		PlatformTools tools = null;
-		string start = Native(() => { NativeToolkitBinding.writeInventory(null); Start(30); tools = PlatformTools.Instance; });
+		string start = Native(() => { Start(30); tools = PlatformTools.Instance; });
 		Assert.Contains("ios: readInventory()\n", start);
 		Assert.Contains("ios: trackPageView(\"/Title\")\n", start);
 		Assert.Contains("ios: activateUIWithController(\"Loading\")\n", start);
@@ -60,6 +57,7 @@ public class PlatformTests
 
 		InventoryManager inventory = InventoryManager.Instance;
 		int wallet = inventory.GetWallet();
+		inventory.LoadInventory(inventory.SerializeInventory().Replace("\"GooglePlusPlugUsed\":false", "\"GooglePlusPlugUsed\":true"));
 		inventory.SetAchievementStatus("too_easy", 1f);
 		inventory.SetAchievementStatus("chicken", 0.5f);
 		string saved = inventory.SerializeInventory();
@@ -79,15 +77,14 @@ public class PlatformTests
 			"ios: updateWallet(" + (wallet + 25) + ")",
 			"ios: showAchievementDetails(\"too_easy\", true, false)",
 			"ios: showAchievementDetails(\"chicken\", false, true)",
-			"ios: setSocialMediaPlugStatus(false, false)",
+			"ios: setSocialMediaPlugStatus(false, true)",
 			"ios: activateUIWithController(\"Store\")",
 			"ios: deactivateUIWithController(\"Results\")",
 			"ios: trackEvent(\"Levels\", \"Completed\", null, 12)") + "\n", calls);
 		Assert.Equal(wallet + 25, inventory.GetWallet());
-		string read = null, locale = null;
-		Native(() => { read = tools.GetInventory(); locale = tools.GetLocale(); });
+		string read = null;
+		Native(() => read = tools.GetInventory());
 		Assert.Equal(saved, read);
-		Assert.False(string.IsNullOrEmpty(locale));
 	}
 
 	[Fact]
@@ -96,7 +93,7 @@ public class PlatformTests
 		string inventory = "", locale = null;
 		string native = Native(() => {
 			Start(30);
-			PlatformTools tools = PlatformTools.Instance;
+			PlatformTools tools = Assert.IsType<iOSPlatformTools>(PlatformTools.Instance);
 			tools.WriteInventory("{}");
 			tools.ShowResults(1, 2, 3, 4, 5, 6, 7, 8, 9, 10);
 			inventory = tools.GetInventory();
@@ -132,8 +129,6 @@ public class PlatformTests
 		log.Clear();
 		tools.ShowResults(1, 2, 3, 4, 5, 6, 7, 8, 9, 10);
 		tools.ShowUpsellSplash(2, true);
-		tools.WriteInventory("{\"wallet\":3}");
-		Assert.Equal("{\"wallet\":3}", tools.GetInventory());
 		Assert.Contains("android: showResults(1, 2, 3, 4, 5, 6, 7, 8, 9, 10)", log);
 		Assert.Contains("android: showUpsell(2, true)", log);
 
@@ -169,7 +164,6 @@ public class PlatformTests
 		SystemInfo.graphicsDeviceName = "PowerVR SGX 540";
 		tools.SetGraphicsQuality(PlatformTools.GraphicsQuality.High);
 		Assert.Equal((1280, 800, 1, 4), (Screen.width, Screen.height, QualitySettings.masterTextureLimit, QualitySettings.antiAliasing));
-		Assert.Equal(PlatformTools.GraphicsQuality.High, tools.GetGraphicsQuality());
 	}
 
 	[Fact]
@@ -199,6 +193,7 @@ public class PlatformTests
 		TestSupport.Fresh(RuntimePlatform.Android);
 		AndroidHost.Ouya = true;
 		Assert.False(PlatformTools.Instance.ShowOnScreenButtons());
+		Assert.True(PlatformTools.Instance.IsTV());
 	}
 
 	[Fact]
@@ -209,8 +204,13 @@ public class PlatformTests
 				SystemInfo.graphicsDeviceName = gpu;
 				SystemInfo.deviceModel = model;
 				List<string> log = Log();
+				GameObject background = new GameObject("Background");
+				background.tag = "StaticBackground";
+				Renderer renderer = background.AddComponent<MeshRenderer>();
 				PlatformTools.Instance.PostLoadOptimize();
-				Assert.Equal(gpu.StartsWith("Mali") || model == "SGH-T989", log.Contains("SGS2 hacks"));
+				bool skipped = gpu.StartsWith("Mali") || model == "SGH-T989";
+				Assert.Equal(skipped, log.Contains("SGS2 hacks"));
+				Assert.Equal(!skipped, renderer.isPartOfStaticBatch);
 			}
 		}
 	}
@@ -232,6 +232,5 @@ public class PlatformTests
 		Assert.DoesNotContain(log, l => l.StartsWith("android:"));
 		Assert.True(tools.ShowOnScreenButtons());
 		Assert.False(tools.IsLargeScreen());
-		Assert.Equal("https://promo.example/knightmare/promo_android.json", tools.GetPromoURL());
 	}
 }

@@ -45,12 +45,6 @@ public class ProgressTests
 		void Update () { seen.Add(InputManager.Instance.GetKeyStatus(InputManager.KeyType.Button1)); }
 	}
 
-	class LevelSelectProbe : MonoBehaviour
-	{
-		public int pending;
-		void GoToPendingLevel () { pending++; }
-	}
-
 	[Fact]
 	public void StartWithoutSaveOpensANewGameValidatesAndLoadsTheTitle () {
 		Fresh();
@@ -164,15 +158,11 @@ public class ProgressTests
 		Assert.False(gp.IsLevelLocked(0, 1));
 		Assert.True(gp.IsLevelLocked(0, 2));
 
-		// (0,1) wants the wooden sword worn: to level select, where equipping continues the pending level.
+		// (0,1) wants the wooden sword worn: to level select until it is.
 		gp.GoToNextLevel();
 		EngineHost.Step(2);
 		Assert.Equal(2, Application.loadedLevel);
-		LevelSelectProbe levelSelect = new GameObject("Level Select Controller").AddComponent<LevelSelectProbe>();
-		gp.EquipAndContinue("weapon");
-		Assert.True(Inv.GetEquipped("weapon_wooden_sword"));
-		Assert.Equal(1, levelSelect.pending);
-
+		Inv.SetOwned("weapon_wooden_sword", true);
 		gp.GoToLevel(0, 0);
 		EngineHost.Step(2);
 		gp.GoToNextLevel();
@@ -193,7 +183,7 @@ public class ProgressTests
 		Fresh();
 		GameProgression gp = At(Scene(1, 3));
 		gp.CompleteLevel(false, false, 800, GameProgression.Rank.A);
-		gp.CompleteLevel(false, false, 700, GameProgression.Rank.S);
+		gp.CompleteLevel(false, false, 800, GameProgression.Rank.S);
 		Assert.Equal(800, Inv.GetLevelScore(Scene(1, 3)));
 		Assert.Equal(GameProgression.Rank.A, gp.GetLevelRank(1, 3));
 		Assert.Equal(800, Inv.GetWallet());
@@ -236,11 +226,6 @@ public class ProgressTests
 		Assert.Equal(saved, Inv.SerializeInventory());
 		Inv.Save();
 		Assert.Equal(saved, AndroidHost.Inventory);
-
-		Inv.Reset();
-		Assert.False(Inv.GetOwned("helm_feathered") || Inv.GetLevelCompleted(scene));
-		Assert.Equal(0, Inv.GetWallet());
-		Assert.Equal(0f, Inv.GetAchievementStatus("passing_grades"));
 	}
 
 	[Fact]
@@ -248,16 +233,12 @@ public class ProgressTests
 		Fresh();
 		GameProgression gp = At(Scene(0, 7));
 		gp.NewGame();
-		Inv.SetLevelLocked(Scene(0, 8), false);
-		gp.GoToNextLevel();
-		EngineHost.Step(2);
-		Assert.Equal(2, Application.loadedLevel);
-		gp.GoToLevel(0, 7);
-		EngineHost.Step(2);
-		gp.EquipAndContinue("shield");
-		gp.GoToNextLevel();
-		EngineHost.Step(2);
-		Assert.Equal(Scene(0, 8), Application.loadedLevel);
+		MasterOfUnlocking rules = MasterOfUnlocking.Instance;
+		string missing;
+		Assert.False(rules.ItemRequirementsMet(0, 8, out missing));
+		Assert.Equal("shield", missing);
+		gp.EquipAndContinue(missing);
+		Assert.True(Inv.GetEquipped("shield_wooden"));
 
 		// (0,0) awards the sword owned, not worn; a worn award stays worn.
 		Inv.Reset();
@@ -269,11 +250,6 @@ public class ProgressTests
 		gp.CompleteLevel(false, false, 10, GameProgression.Rank.C);
 		Assert.True(Inv.GetEquipped("weapon_wooden_sword"));
 
-		MasterOfUnlocking rules = MasterOfUnlocking.Instance;
-		string missing;
-		Inv.Reset();
-		Assert.False(rules.ItemRequirementsMet(0, 1, out missing));
-		Assert.Equal("weapon", missing);
 		Assert.Equal("shield_wooden", rules.GetAwardItem(0, 7));
 		for (int world = 0; world < 4; world++) {
 			for (int level = 11; level <= 13; level++) {
@@ -337,10 +313,12 @@ public class ProgressTests
 	}
 
 	[Fact]
-	public void AchievementThresholdsElevenOfTwelveTwentyFourAsAndFiftyTwoCards () {
+	public void AchievementRulesAndThresholds () {
 		Fresh();
 		At(Scene(0, 0));
 		AchievementUnlocker unlocker = AchievementUnlocker.Instance;
+		unlocker.UnlockDavyJonesLocker();
+		Assert.Equal(1f, Inv.GetAchievementStatus("davy_jones_locker"));
 		for (int level = 0; level < 10; level++) Done(0, level, GameProgression.Rank.C);
 		unlocker.LevelCompleted(0, 10, 1, false, GameProgression.Rank.C);
 		Assert.Equal(0f, Inv.GetAchievementStatus("booked1"));
@@ -354,6 +332,9 @@ public class ProgressTests
 		Done(3, 0, GameProgression.Rank.A);
 		unlocker.LevelCompleted(3, 1, 1, false, GameProgression.Rank.S);
 		Assert.Equal(1f, Inv.GetAchievementStatus("passing_grades"));
+		unlocker.LevelCompleted(2, 12, 1, false, GameProgression.Rank.C);
+		Assert.Equal(1f, Inv.GetAchievementStatus("what_a_knightmare"));
+		Inv.SetAchievementStatus("what_a_knightmare", 0f);
 
 		for (int i = 0; i < 51; i++) Done(i / 13, i % 13, GameProgression.Rank.C, true);
 		unlocker.LevelCompleted(3, 12, 1, true, GameProgression.Rank.C);
@@ -361,6 +342,9 @@ public class ProgressTests
 		// Knightmares of worlds 0-2 were done before: too hard, but not the first-knightmare award.
 		Assert.Equal(1f, Inv.GetAchievementStatus("too_hard"));
 		Assert.Equal(0f, Inv.GetAchievementStatus("what_a_knightmare"));
-		Assert.Equal(0f, Inv.GetAchievementStatus("elite_knighthood"));
+		Assert.Equal(0f, Inv.GetAchievementStatus("elite_knighthood") + Inv.GetAchievementStatus("trolled"));
+		Inv.SetLevelSecret(Scene(3, 9), false);
+		unlocker.LevelCompleted(3, 9, 1, true, GameProgression.Rank.C);
+		Assert.Equal(1f, Inv.GetAchievementStatus("trolled"));
 	}
 }

@@ -16,6 +16,7 @@ public static class TestSupport
 		EngineHost.Reset();
 		EngineHost.SetPlatform(platform);
 		AndroidHost.Reset();
+		if (platform == RuntimePlatform.IPhonePlayer) NativeToolkitBinding.writeInventory(null);
 		foreach (Type type in singletons)
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 				if (field.FieldType != typeof(object) && field.FieldType.IsAssignableFrom(type) && !field.IsLiteral && !field.IsInitOnly) field.SetValue(null, null);

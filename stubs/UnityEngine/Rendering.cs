@@ -1,4 +1,4 @@
-// Stands in for Unity's rendering and assets: Camera, Renderer, Material, Shader, Texture2D, TextAsset, Light, QualitySettings, SystemInfo, StaticBatchingUtility (plain state).
+// Stands in for Unity's rendering and assets: Camera, Renderer, Material, Shader, Texture2D, TextAsset, Light, QualitySettings, SystemInfo, StaticBatchingUtility (marks the renderers it combines).
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -38,6 +38,7 @@ namespace UnityEngine {
 
 	public class Renderer : Component {
 		public Material sharedMaterial;
+		public bool isPartOfStaticBatch { get; internal set; }
 		[System.NonSerialized] bool ownMaterial;
 		public Material material {
 			get {
@@ -89,7 +90,9 @@ namespace UnityEngine {
 	}
 
 	public static class StaticBatchingUtility {
-		public static void Combine(GameObject[] gos, GameObject staticBatchRoot) { }
+		public static void Combine(GameObject[] gos, GameObject staticBatchRoot) {
+			foreach (GameObject go in gos) foreach (Renderer r in go.GetComponentsInChildren<Renderer>()) r.isPartOfStaticBatch = true;
+		}
 	}
 
 	public static class QualitySettings {
