@@ -293,6 +293,15 @@ public class MenuTests
 		Assert.Null(Find("Level Select Finger"));
 
 		Go(() => GameProgression.Instance.GoToLevel(0, 11));   // after the boss of the completed world: glide to the next book
+		GlidesToTheNextBook();
+
+		Go(() => GameProgression.Instance.GoToLevel(0, 3));   // back from the title, the played world is completed: glide on
+		Go(() => GameProgression.Instance.GoToTitle());
+		GlidesToTheNextBook();
+	}
+
+	/// <summary>Level select loaded after a completed world: the camera glides from its book to the next one.</summary>
+	static void GlidesToTheNextBook () {
 		GameProgression.Instance.GoToLevelSelect();
 		for (int i = 0; i < 300 && Find("Level Select Controller") == null; i++) EngineHost.Step();
 		EngineHost.Step(2);
