@@ -360,11 +360,14 @@ public class KnightTests
 		foreach (bool throughVolume in new[] { true, false }) {
 			Course(54f, 3f);
 			Inventory.initialLifeTime = 3f;
-			Motion.swordDuration = 1f;
+			Motion.swordDuration = 0.6f;
 			if (!throughVolume) Motion.swordVolume.GetComponent<Collider>().enabled = false;
 			Step(2);
 			Press(KeyCode.X);
-			Step(60);
+			Step(33);
+			Assert.Equal(KnightMotion.AttackType.Sword, Motion.Attack);
+			Step(4);
+			Assert.Equal(KnightMotion.AttackType.None, Motion.Attack);
 			Assert.NotEqual(KnightMotion.MovementStyle.Death, Motion.Style);
 			Assert.Equal(throughVolume, Inventory.RemainingLife > 3f);
 		}
@@ -422,5 +425,51 @@ public class KnightTests
 			Assert.Equal(volume, far.volume, 4);
 			Assert.Equal(pan, far.pan, 4);
 		}
+	}
+
+	[Fact]
+	public void FallsAreClampedTheWallSlideLoopsItsSoundAndAHighFallLandsHard () {
+		Course(67f, 3f);
+		Step();
+		Knight.transform.position = new Vector3(70f, 10f, 0f);
+		AudioSource loop = Knight.GetComponent<AudioMixer>().Source;
+		Assert.True(Until(() => Motion.Style == KnightMotion.MovementStyle.WallSlide, 30));
+		Step(3);
+		Assert.False(loop.isPlaying);
+		Step(100);
+		Assert.Equal(-3f, Knight.rigidbody.velocity.y);
+		Assert.True(loop.isPlaying && loop.clip.name == "wall slide loop");
+		Assert.True(Until(() => Motion.Grounded, 200));
+		Assert.True(Until(() => !loop.isPlaying, 30));
+
+		Course(-6f);
+		Step(5);
+		Knight.transform.position = new Vector3(Position.x, 30f, 0f);
+		Step(120);
+		Assert.Equal(-15f, Knight.rigidbody.velocity.y);
+		Assert.True(Until(() => Motion.Grounded, 120));
+		Assert.True(Clips.IsPlaying("landHard") && !Clips.IsPlaying("landSoft"));
+	}
+
+	[Fact]
+	public void WaterFallsThenResetsKillInstantlyResetsAtOnceAndTheLevelEndPlaysVictory () {
+		Course(-13f, 3f);
+		Assert.True(Until(() => Motion.Style == KnightMotion.MovementStyle.Death, 60));
+		Assert.Contains("splash", Playing);
+		Assert.DoesNotContain("hit", Playing);
+		Step(50);
+		Assert.Equal(0, GameProgression.Instance.CurrentLevelDeaths);
+		Assert.True(Until(() => GameProgression.Instance.CurrentLevelDeaths == 1, 20));
+
+		Course(27f);
+		Scenes.CourseHit("Spikes", new Vector3(30f, 1f, 0f), new Vector3(1f, 2f, 1f), HitRecord.HitType.KillInstantly);
+		Assert.True(Until(() => GameProgression.Instance.CurrentLevelDeaths == 1, 30));
+		Assert.True(GameProgression.Instance.LoadInProgress());
+
+		Course(27f);
+		Step();
+		Knight.transform.position = GameObject.Find("Level End").transform.position;
+		Step(30);
+		Assert.True(Clips.IsPlaying("victory") && !Clips.IsPlaying("run"));
 	}
 }

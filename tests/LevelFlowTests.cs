@@ -85,8 +85,10 @@ public class LevelFlowTests
 	[Fact]
 	public void LoadingALevelClosesTheIrisOnRealTimeAndWaitsForPlay () {
 		Boot();
-		Enter(() => GameProgression.Instance.GoToLevel(6));
+		Enter(() => GameProgression.Instance.GoToAutoPlay());
+		Assert.Contains("android: showTextDisplay(-1, 1)", log);   // the intro's text instead of world and level
 		log.Clear();
+		Physics.gravity = new Vector3(4f, 3f, 0f);
 		GameProgression.Instance.GoToLevel(20);
 		Assert.Equal(0f, Time.timeScale);
 		EngineHost.Step(15);
@@ -94,6 +96,7 @@ public class LevelFlowTests
 		Assert.InRange(Iris.iris.localScale.x, 0.9f, 1.1f);   // half of openScale 2 after 0.25 of 0.5 real seconds
 		Until(() => Play.activeSelf);
 		Assert.Equal(20, Application.loadedLevel);
+		Assert.Equal(new Vector3(0f, -5f, 0f), Physics.gravity);   // downward again, same strength
 		Flow.timeScale = 0.5f;
 		EngineHost.Step(60);
 		Assert.Equal(0f, Time.timeScale);
@@ -163,12 +166,27 @@ public class LevelFlowTests
 		EngineHost.Step(1 + 6 * 5);
 		Assert.Equal(1, flame.CurrentFrame);   // five frames a tenth of a second each pass, wrapping after 4
 
+		bool[] Blinks () => Enumerable.Range(0, 30).Select(_ => { EngineHost.Step(); return Shown(HUD.HudSpriteIndex.ExclamationPoint); }).ToArray();
+		Until(() => inventory.RemainingLife < 0.4f * inventory.MaxLife);
+		Assert.DoesNotContain(true, Blinks());   // above the cutoff 0.3
+		Until(() => inventory.RemainingLife < 0.25f * inventory.MaxLife);
+		Assert.Contains(true, Blinks());
+		Assert.Contains(false, Blinks());
 		Until(() => inventory.TimeOver);
 		EngineHost.Step();
 		Assert.True(Hud.windDownMesh.activeSelf);
 		Assert.True(Hud.grayTint.activeSelf);
 		Assert.False(Shown(HUD.HudSpriteIndex.JumpButton));
 		Assert.Equal(2, Sprite(HUD.HudSpriteIndex.PauseButton).CurrentFrame);
+
+		TestSupport.Fresh(RuntimePlatform.Android);
+		AndroidHost.Ouya = true;   // a TV: TV-aware places move 0.05 inward, the others stay
+		Scenes.RegisterAll();
+		EngineHost.LoadFirstScene(6);
+		Vector3 pause = Sprite(HUD.HudSpriteIndex.PauseButton).position.transform.position;
+		Assert.Equal(0.89f * 1024, pause.x, 2);
+		Assert.Equal(0.85f * 768, pause.y, 2);
+		Assert.Equal(new Vector3(0.5f * 1024, 0.3f * 768, 0f), Sprite(HUD.HudSpriteIndex.Restart).position.transform.position);
 	}
 
 	[Fact]
@@ -218,11 +236,19 @@ public class LevelFlowTests
 		Assert.False(InventoryManager.Instance.GetSoundOn());
 		Assert.Equal(1, Sprite(HUD.HudSpriteIndex.Sound).CurrentFrame);
 		Assert.Contains(log, l => l.StartsWith("android: writeInventory("));
-		Press(KeyCode.P);
+		EngineHost.SetKey(KeyCode.P, true);
+		EngineHost.Step();
+		Assert.Equal(1, Sprite(HUD.HudSpriteIndex.PauseButton).CurrentFrame);   // held
+		EngineHost.SetKey(KeyCode.P, false);
+		EngineHost.Step();
+		Assert.Equal(0, Sprite(HUD.HudSpriteIndex.PauseButton).CurrentFrame);
 		Assert.False(Flow.Paused);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Contains("android: setGameState(\"playing\")", log);
 		Assert.False(Shown(HUD.HudSpriteIndex.PauseIcon) || Shown(HUD.HudSpriteIndex.Sound));
+		Until(() => Knight.GetComponent<KnightMotion>().Style == KnightMotion.MovementStyle.Death);   // into the pit
+		EngineHost.Step();
+		Assert.Equal(2, Sprite(HUD.HudSpriteIndex.PauseButton).CurrentFrame);
 	}
 
 	[Fact]
