@@ -4,6 +4,7 @@ using System.Linq;
 using Example;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 
 /// <summary>A level played on the example's course: motion, clock, pickups, hits, animation, equipment, gates, audio.</summary>
 public class KnightTests
@@ -23,12 +24,6 @@ public class KnightTests
 	static Vector3 Position => Knight.transform.position;
 	static AudioDirector Director => AudioDirector.GetDirector();
 	static void Step (int frames = 1) => EngineHost.Step(frames);
-	static void Press (KeyCode key) {
-		EngineHost.SetKey(key, true);
-		Step();
-		EngineHost.SetKey(key, false);
-		Step();
-	}
 	static bool Until (Func<bool> done, int frames = 600) {
 		for (int i = 0; i < frames && !done(); i++) Step();
 		return done();

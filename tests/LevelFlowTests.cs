@@ -4,6 +4,7 @@ using System.Linq;
 using Example;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 
 /// <summary>Around a level: the load, music, HUD, on-screen buttons, pause menu, level end and UI sounds.</summary>
 public class LevelFlowTests
@@ -43,12 +44,6 @@ public class LevelFlowTests
 	static void Until (Func<bool> done) {
 		for (int i = 0; i < 1200 && !done(); i++) EngineHost.Step();
 		Assert.True(done());
-	}
-	static void Press (KeyCode key) {
-		EngineHost.SetKey(key, true);
-		EngineHost.Step();
-		EngineHost.SetKey(key, false);
-		EngineHost.Step();
 	}
 	static GameObject Find (string name) => GameObject.Find(name);
 	static CameraTransitionController Iris => Find("TransitionCamera").GetComponent<CameraTransitionController>();

@@ -4,6 +4,7 @@ using System.Linq;
 using Example;
 using UnityEngine;
 using Xunit;
+using static TestSupport;
 using Object = UnityEngine.Object;
 
 /// <summary>The menus: title and intro, world and level select with the books, the achievements screen.</summary>
@@ -49,12 +50,6 @@ public class MenuTests
 		EngineHost.Step(2);
 	}
 
-	static void Press (KeyCode key, int frames = 1) {
-		EngineHost.SetKey(key, true);
-		EngineHost.Step();
-		EngineHost.SetKey(key, false);
-		EngineHost.Step(frames);
-	}
 	static void Tap (Vector3 world) {
 		Vector3 point = Camera.main.WorldToScreenPoint(world);
 		EngineHost.SetMouse(point, true);

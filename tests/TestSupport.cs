@@ -12,6 +12,14 @@ public static class TestSupport
 		typeof(PlatformTools), typeof(MasterOfUnlocking), typeof(ItemDatabase),
 	};
 
+	/// <summary>A key down for one frame, then up for the given frames.</summary>
+	public static void Press (KeyCode key, int frames = 1) {
+		EngineHost.SetKey(key, true);
+		EngineHost.Step();
+		EngineHost.SetKey(key, false);
+		EngineHost.Step(frames);
+	}
+
 	public static void Fresh (RuntimePlatform platform = RuntimePlatform.OSXEditor) {
 		EngineHost.Reset();
 		EngineHost.SetPlatform(platform);
