@@ -98,6 +98,7 @@ namespace Example
 			GameObject root = new GameObject("HUD");
 			HUD hud = root.AddComponent<HUD>();
 			hud.spriteMan = root.AddComponent<SpriteManager>();
+			root.AddComponent<MeshRenderer>().sharedMaterial = hudMaterial;   // the sprites' quads draw with the HUD's image material
 			hud.sprites = new SpriteDefinition[hudLayout.GetLength(0)];
 			for (int i = 0; i < hud.sprites.Length; i++) {
 				string name = ((HUD.HudSpriteIndex)i).ToString();

@@ -23,9 +23,9 @@ namespace Example
 			return "Level" + (flat / GameProgression.LEVELS_PER_WORLD + 1) + "_" + (flat % GameProgression.LEVELS_PER_WORLD + 1);
 		}
 
-		/// <summary>A subclass of the start object that only feeds input, for a run started on a course (no scene 0).</summary>
+		/// <summary>A subclass of the start object that only hands on the HUD's material and feeds input, for a run started on a course (no scene 0).</summary>
 		class CourseInput : Startup {
-			void Start () { }
+			void Start () { PlatformTools.Instance.SetupHUD(hudMaterials); }
 		}
 
 		/// <summary>What a pickup does once the knight took it (HitObject passes HitComplete up to it): log and vanish.</summary>
@@ -39,7 +39,7 @@ namespace Example
 		}
 
 		public static void BuildCourse () {
-			if (Object.FindObjectOfType(typeof(Startup)) == null) new GameObject("Course Input").AddComponent<CourseInput>();
+			if (Object.FindObjectOfType(typeof(Startup)) == null) new GameObject("Course Input").AddComponent<CourseInput>().hudMaterials = new[] { hudMaterial };
 			if (GameObject.Find("Audio Director") == null) {
 				GameObject director = new GameObject("Audio Director");
 				AudioChannelBank bank = director.AddComponent<AudioChannelBank>();

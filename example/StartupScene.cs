@@ -1,4 +1,5 @@
-// Scene 0 (Startup): the start object, Game Progression and the Audio Director with its channel bank.
+// Scene 0 (Startup): the start object (with the HUD's image material), Game Progression and the Audio Director with
+// its channel bank.
 // The flow helper's objects (Music Controller, TransitionCamera, UI Sound Player) join through
 // AddStartupObjectsForFlow.
 using UnityEngine;
@@ -21,7 +22,7 @@ namespace Example
 			bank.channelCount = 8;
 			audio.AddComponent<AudioDirector>().audioBank = bank;
 			AddStartupObjectsForFlow();
-			new GameObject("Startup").AddComponent<Startup>();
+			new GameObject("Startup").AddComponent<Startup>().hudMaterials = new[] { hudMaterial };
 		}
 	}
 }

@@ -148,6 +148,13 @@ public class LevelFlowTests
 		EngineHost.SetKey(KeyCode.Space, false);
 		EngineHost.Step();
 		Assert.False(Shown(HUD.HudSpriteIndex.JumpButtonSelected));
+		Press(KeyCode.P);
+		EngineHost.SetKey(KeyCode.P, true);   // unpauses on the way down
+		EngineHost.Step();
+		Assert.Equal(1, Sprite(HUD.HudSpriteIndex.PauseButton).CurrentFrame);   // held
+		EngineHost.SetKey(KeyCode.P, false);
+		EngineHost.Step();
+		Assert.Equal(0, Sprite(HUD.HudSpriteIndex.PauseButton).CurrentFrame);
 		Assert.Equal(inventory.RemainingLife / inventory.MaxLife, Hud.gearSpiral.renderer.material.GetFloat("_ColorBalance"), 3);
 		Quaternion spin = Hud.gearSpiral.localRotation;
 		EngineHost.Step();
@@ -231,19 +238,12 @@ public class LevelFlowTests
 		Assert.False(InventoryManager.Instance.GetSoundOn());
 		Assert.Equal(1, Sprite(HUD.HudSpriteIndex.Sound).CurrentFrame);
 		Assert.Contains(log, l => l.StartsWith("android: writeInventory("));
-		EngineHost.SetKey(KeyCode.P, true);
-		EngineHost.Step();
-		Assert.Equal(1, Sprite(HUD.HudSpriteIndex.PauseButton).CurrentFrame);   // held
-		EngineHost.SetKey(KeyCode.P, false);
-		EngineHost.Step();
-		Assert.Equal(0, Sprite(HUD.HudSpriteIndex.PauseButton).CurrentFrame);
+		Press(KeyCode.P);
 		Assert.False(Flow.Paused);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Contains("android: setGameState(\"playing\")", log);
 		Assert.False(Shown(HUD.HudSpriteIndex.PauseIcon) || Shown(HUD.HudSpriteIndex.Sound));
-		Until(() => Knight.GetComponent<KnightMotion>().Style == KnightMotion.MovementStyle.Death);   // into the pit
-		EngineHost.Step();
-		Assert.Equal(2, Sprite(HUD.HudSpriteIndex.PauseButton).CurrentFrame);
+		Assert.False(Shown(HUD.HudSpriteIndex.PauseButton));   // keys hide the on-screen buttons on Android
 	}
 
 	[Fact]

@@ -110,7 +110,6 @@ public class PlatformTests
 		AndroidHost.Configuration["screenLayout"] = 4;
 		List<string> log = Log();
 		PlatformTools tools = null;
-		Material[] materials = { new Material(), new Material() };
 		string native = Native(() => {
 			Start(30);
 			tools = PlatformTools.Instance;
@@ -132,14 +131,6 @@ public class PlatformTests
 		Assert.Contains("android: showResults(1, 2, 3, 4, 5, 6, 7, 8, 9, 10)", log);
 		Assert.Contains("android: showUpsell(2, true)", log);
 
-		tools.SetupHUD(materials);
-		Assert.IsType<Texture2D>(materials[0].mainTexture);
-		Assert.Same(materials[0].mainTexture, materials[1].mainTexture);
-		Assert.True(tools.ShowOnScreenButtons());
-		tools.SetLastInputType(true);
-		Assert.False(tools.ShowOnScreenButtons());
-		tools.SetLastInputType(false);
-		Assert.True(tools.ShowOnScreenButtons());
 	}
 
 	[Fact]

@@ -18,7 +18,8 @@ public class ProgressTests
 
 	/// <summary>Starts the game on scene 0 as the example builds it and lets the title load.</summary>
 	static void Start () {
-		EngineHost.RegisterScene(0, "Startup", Scenes.BuildStartup);
+		Scenes.RegisterAll();
+		EngineHost.RegisterScene(1, "Title", () => { });
 		EngineHost.LoadFirstScene(0);
 		EngineHost.Step(120);
 	}
@@ -136,6 +137,23 @@ public class ProgressTests
 		Assert.False(input.GetTouchPressed(0) || input.GetTouchTriggered(0));
 		EngineHost.Step();
 		Assert.Equal(0, input.GetTouchPointCount());
+
+		// Android: a key hides the HUD's on-screen buttons and its material takes the controller art (2x2); a touch undoes both.
+		Fresh(RuntimePlatform.Android);
+		Start();
+		GameProgression.Instance.GoToLevel(Scene(0, 0));
+		EngineHost.Step(120);
+		HUD hud = GameObject.Find("HUD").GetComponent<HUD>();
+		Texture art = hud.renderer.sharedMaterial.mainTexture;
+		Assert.True(hud.sprites[(int)HUD.HudSpriteIndex.JumpButton].Visible);
+		Assert.Equal(1, art.width);
+		TestSupport.Press(KeyCode.Space);
+		Assert.False(hud.sprites[(int)HUD.HudSpriteIndex.JumpButton].Visible);
+		Assert.Equal(2, art.width);
+		EngineHost.SetMouse(new Vector3(500, 400, 0), true);
+		EngineHost.Step(2);
+		Assert.True(hud.sprites[(int)HUD.HudSpriteIndex.JumpButton].Visible);
+		Assert.Equal(1, art.width);
 
 		// The casts of KnightMotion hit only user layers, never LevelBook's glow layer 9.
 		int mask = Constants.MakeLayerMask(Constants.Layers.SolidToPlayer, Constants.Layers.SolidToPlayerOnly,

@@ -23,6 +23,11 @@ public class Startup : MonoBehaviour {
 		InputManager.KeyType.Menu1, InputManager.KeyType.Menu2, InputManager.KeyType.Menu3, InputManager.KeyType.Menu4, InputManager.KeyType.Menu5
 	};
 	
+	/// <summary>
+	/// The HUD's image materials, shared by every level's HUD. Start hands them to the platform.
+	/// </summary>
+	public Material[] hudMaterials;
+	
 	void Awake () {
 		DontDestroyOnLoad(gameObject);
 	}
@@ -43,15 +48,17 @@ public class Startup : MonoBehaviour {
 		progression.ValidateEquipment();
 		AchievementUnlocker.Instance.ValidateAchievements();
 		PlatformTools.Instance.StartupComplete();
+		PlatformTools.Instance.SetupHUD(hudMaterials);
 		progression.GoToTitle();
 	}
 	
 	/// <summary>
 	/// Key down gives Triggered, held Pressed, up ReleaseTriggered. Touches, or else mouse button 0,
-	/// become touch points.
+	/// become touch points. The platform hears whether a key or a touch came last.
 	/// </summary>
 	void Update () {
 		InputManager input = InputManager.Instance;
+		bool keyInput = false;
 		for (int type = 0; type < InputManager.KeyTypeCount; ++type) {
 			bool down = false;
 			bool held = false;
@@ -72,6 +79,13 @@ public class Startup : MonoBehaviour {
 			else if (up) {
 				input.KeyEvent((InputManager.KeyType)type, InputManager.KeyEventType.ReleaseTriggered);
 			}
+			keyInput |= down || held || up;
+		}
+		if (keyInput) {
+			PlatformTools.Instance.SetLastInputType(true);
+		}
+		if (Input.touchCount > 0 || Input.GetMouseButton(0) || Input.GetMouseButtonUp(0)) {
+			PlatformTools.Instance.SetLastInputType(false);
 		}
 		
 		if (Input.touchCount > 0) {

@@ -82,7 +82,13 @@ namespace UnityEngine {
 
 	public class Texture2D : Texture {
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		public bool LoadImage(byte[] data) => data != null && data.Length > 0;
+		// Takes the image's size from its PNG header (IHDR width and height); no pixels are kept.
+		public bool LoadImage(byte[] data) {
+			if (data == null || data.Length < 24) return false;
+			width = System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(new System.ReadOnlySpan<byte>(data, 16, 4));
+			height = System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(new System.ReadOnlySpan<byte>(data, 20, 4));
+			return true;
+		}
 	}
 
 	public class TextAsset : Object {
