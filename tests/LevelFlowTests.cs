@@ -244,6 +244,12 @@ public class LevelFlowTests
 		Assert.Contains("android: setGameState(\"playing\")", log);
 		Assert.False(Shown(HUD.HudSpriteIndex.PauseIcon) || Shown(HUD.HudSpriteIndex.Sound));
 		Assert.False(Shown(HUD.HudSpriteIndex.PauseButton));   // keys hide the on-screen buttons on Android
+		EngineHost.SetMouse(Vector3.zero, true);   // a touch shows them again
+		EngineHost.Step();
+		EngineHost.SetMouse(Vector3.zero, false);
+		Until(() => Knight.GetComponent<KnightMotion>().Style == KnightMotion.MovementStyle.Death);   // into the pit
+		EngineHost.Step();
+		Assert.Equal(2, Sprite(HUD.HudSpriteIndex.PauseButton).CurrentFrame);
 	}
 
 	[Fact]

@@ -130,7 +130,6 @@ public class PlatformTests
 		tools.ShowUpsellSplash(2, true);
 		Assert.Contains("android: showResults(1, 2, 3, 4, 5, 6, 7, 8, 9, 10)", log);
 		Assert.Contains("android: showUpsell(2, true)", log);
-
 	}
 
 	[Fact]
