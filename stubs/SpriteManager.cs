@@ -1,20 +1,15 @@
-// Stands in for the outside sprite-batching renderer (SpriteManager): it keeps one textured quad
-// per client GameObject (size, UVs, shown or hidden) and recomputes the quad from the client's
-// transform; nothing is drawn.
-using System.Collections.Generic;
+// Stands in for the outside sprite-batching renderer (SpriteManager): it gives one quad per client
+// GameObject (size, shown or hidden) and recomputes the quad from the client's transform; nothing is
+// drawn, so the UVs are not kept.
 using UnityEngine;
 
-/// <summary>Keeps the sprites it was given; the HUD and animated sprites add theirs through SpriteDefinition.</summary>
+/// <summary>Gives the quads of the HUD and animated sprites, which add theirs through SpriteDefinition.</summary>
 public class SpriteManager : MonoBehaviour
 {
-	readonly List<ManagedSprite> sprites = new List<ManagedSprite>();
-
-	/// <summary>Adds a quad of the given size for the client object, showing the given UV rectangle.</summary>
+	/// <summary>Adds a quad of the given size for the client object.</summary>
 	public ManagedSprite AddSprite (GameObject client, float width, float height, Rect uvs) {
 		ManagedSprite sprite = new ManagedSprite(client, width, height);
-		sprite.SetUVs(uvs);
 		sprite.Transform();
-		sprites.Add(sprite);
 		return sprite;
 	}
 
@@ -30,7 +25,6 @@ public class ManagedSprite
 	public readonly float width;
 	public readonly float height;
 	public bool hidden;
-	public Rect uvs;
 	public readonly Vector3[] vertices = new Vector3[4];
 
 	public ManagedSprite (GameObject client, float width, float height) {
@@ -39,7 +33,7 @@ public class ManagedSprite
 		this.height = height;
 	}
 
-	public void SetUVs (Rect uvs) { this.uvs = uvs; }
+	public void SetUVs (Rect uvs) { }
 
 	/// <summary>Recomputes the quad's corners (lower left, upper left, upper right, lower right) from the client's transform.</summary>
 	public void Transform () {

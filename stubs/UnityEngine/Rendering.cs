@@ -62,13 +62,11 @@ namespace UnityEngine {
 		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		public Shader shader;
 		public Texture mainTexture;
-		public Color color = Color.white;
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source) { name = source.name; CopyPropertiesFromMaterial(source); shader = source.shader; }
 		public Material() { }
 		public void CopyPropertiesFromMaterial(Material source) {
 			mainTexture = source.mainTexture;
-			color = source.color;
 			foreach (var f in source.floats) floats[f.Key] = f.Value;
 		}
 		public void SetFloat(string propertyName, float value) => floats[propertyName] = value;
@@ -102,22 +100,17 @@ namespace UnityEngine {
 	}
 
 	public static class QualitySettings {
-		public static int masterTextureLimit, antiAliasing, vSyncCount;
-		internal static void ResetDefaults() { masterTextureLimit = 0; antiAliasing = 0; vSyncCount = 1; }
+		public static int masterTextureLimit, antiAliasing;
+		internal static void ResetDefaults() { masterTextureLimit = 0; antiAliasing = 0; }
 	}
 
 	public static class SystemInfo {
-		public static string deviceModel, deviceName, operatingSystem, graphicsDeviceName, deviceUniqueIdentifier;
-		public static int systemMemorySize, graphicsMemorySize;
+		public static string deviceModel, operatingSystem, graphicsDeviceName;
 		static SystemInfo() => ResetDefaults();
 		internal static void ResetDefaults() {
 			deviceModel = "Stand-in Device";
-			deviceName = "stand-in";
 			operatingSystem = System.Environment.OSVersion.ToString();
 			graphicsDeviceName = "Stand-in Renderer";
-			deviceUniqueIdentifier = "00000000000000000000000000000000";
-			systemMemorySize = 1024;
-			graphicsMemorySize = 256;
 		}
 	}
 }

@@ -26,18 +26,14 @@ namespace UnityEngine {
 	public static class Screen {
 		public static int width { get; internal set; } = 1024;
 		public static int height { get; internal set; } = 768;
-		public static bool fullScreen;
-		public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; fullScreen = fullscreen; }
+		public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
 	}
 
 	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
 
 	public struct Touch {
-		public int fingerId { get; internal set; }
 		public Vector2 position { get; internal set; }
-		public Vector2 deltaPosition { get; internal set; }
 		public TouchPhase phase { get; internal set; }
-		public int tapCount { get; internal set; }
 	}
 
 	public enum KeyCode {
@@ -64,7 +60,7 @@ namespace UnityEngine {
 			if (index >= touchCount) throw new ArgumentException("Index out of bounds.");
 			Vector2 delta = mouseHeldBefore ? (Vector2)(mousePosition - mouseBefore) : Vector2.zero;
 			TouchPhase phase = !mouseHeldBefore ? TouchPhase.Began : !mouseHeld ? TouchPhase.Ended : delta.sqrMagnitude > 0f ? TouchPhase.Moved : TouchPhase.Stationary;
-			return new Touch { fingerId = 0, position = mousePosition, deltaPosition = delta, phase = phase, tapCount = 1 };
+			return new Touch { position = mousePosition, phase = phase };
 		}
 		internal static void NextFrame() {
 			heldBefore.Clear();
