@@ -23,7 +23,7 @@ namespace Example
 			return "Level" + (flat / GameProgression.LEVELS_PER_WORLD + 1) + "_" + (flat % GameProgression.LEVELS_PER_WORLD + 1);
 		}
 
-		/// <summary>A subclass of the start object that only hands on the HUD's material and feeds input, for a run started on a course (no scene 0).</summary>
+		/// <summary>A subclass of the start object that only hands on the HUD's material and feeds input, for a run started on another scene than 0.</summary>
 		class CourseInput : Startup {
 			void Start () { PlatformTools.Instance.SetupHUD(hudMaterials); }
 		}
@@ -38,8 +38,13 @@ namespace Example
 			}
 		}
 
-		public static void BuildCourse () {
+		/// <summary>The input feed of a scene started directly, unless a start object is there.</summary>
+		public static void AddInput () {
 			if (Object.FindObjectOfType(typeof(Startup)) == null) new GameObject("Course Input").AddComponent<CourseInput>().hudMaterials = new[] { hudMaterial };
+		}
+
+		public static void BuildCourse () {
+			AddInput();
 			if (GameObject.Find("Audio Director") == null) {
 				GameObject director = new GameObject("Audio Director");
 				AudioChannelBank bank = director.AddComponent<AudioChannelBank>();
@@ -111,6 +116,7 @@ namespace Example
 			control.wobbleHeightTolerance = 2f;
 			control.onOpenParticles = Node("Open Particles", gate.transform, Vector3.zero).gameObject.AddComponent<ParticleEmitter>();
 			control.onCloseParticles = Node("Close Particles", gate.transform, Vector3.zero).gameObject.AddComponent<ParticleEmitter>();
+			control.onOpenParticles.emit = control.onCloseParticles.emit = false;
 			control.openSound = Clip("gate open", 0.6f);
 			control.closeSound = Clip("gate close", 0.6f);
 		}

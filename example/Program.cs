@@ -46,6 +46,7 @@ namespace Example
 			EngineHost.SetPlatform(platform);
 			Scenes.RegisterAll();
 			EngineHost.LoadFirstScene(scene);
+			if (scene != 0) Scenes.AddInput();
 			string line;
 			while ((line = Console.ReadLine()) != null) {
 				List<string> words = Split(line);
@@ -54,6 +55,9 @@ namespace Example
 					if (!Run(words)) break;
 				} catch (Exception e) when (e is ArgumentException || e is FormatException) {
 					Console.WriteLine("bad command: " + line + " (" + e.Message + ")");
+				} catch (Exception e) {
+					// A receiver's exception: logged as the engine logs a script's, and the next command goes on.
+					Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
 				}
 			}
 			return 0;

@@ -206,7 +206,7 @@ public class KnightTests
 		GameObject gate = GameObject.Find("Gate");
 		GateControl control = gate.GetComponent<GateControl>();
 		GameObject.Find("Level End").SetActive(false);
-		Assert.True(control.collision.activeSelf && gate.animation.IsPlaying("close"));
+		Assert.True(control.collision.activeSelf && gate.animation.IsPlaying("close") && !control.onOpenParticles.emit);
 		Assert.Equal(1f, gate.animation["close"].normalizedTime);
 		Assert.True(Until(() => gate.animation.IsPlaying("wobble"), 30));
 		Assert.True(Until(() => !gate.animation.IsPlaying("wobble"), 60));
@@ -260,13 +260,6 @@ public class KnightTests
 		Step();
 		AudioSource chirp = Director.GetComponents<AudioSource>().First(s => s.isPlaying && (s.clip.name == "chirp" || s.clip.name == "tweet"));
 		Assert.True(chirp.volume == 0.5f && chirp.priority == 64);
-		AudioSource bell = new GameObject("Bell").AddComponent<AudioSource>();
-		bell.transform.position = knight.transform.position + Vector3.left * 7f;
-		bell.minDistance = 2f;
-		bell.maxDistance = 12f;
-		Director.PlayOneShot3D(Clip("bell", 5f), bell, false);
-		Step();
-		Assert.Contains(Director.GetComponents<AudioSource>(), s => s.isPlaying && s.clip?.name == "bell");
 		AudioClip hum = Clip("hum", 2f);
 		AudioController near = LoopingSource(knight.transform.position + Vector3.right * 3f, hum), far = LoopingSource(knight.transform.position + Vector3.right * 8f, hum);
 		Step(2);
@@ -412,10 +405,16 @@ public class KnightTests
 		Director.PlayOneShot(thud, true);
 		Assert.Equal(2, Playing.Count(clip => clip == "thud"));
 
+		// the sound is on from the start: a 3D one-shot 7 left of the knight (min 2, max 12) plays at half volume, panned left
 		AudioSource far = new GameObject("Far").AddComponent<AudioSource>();
+		far.transform.position = knight.transform.position + Vector3.left * 7f;
 		far.minDistance = 2f;
 		far.maxDistance = 12f;
-		foreach (var (offset, volume, pan) in new[] { (-7f, 0.4f, -0.5f), (1f, 0.8f, 0f), (13f, 0f, 0f) }) {
+		Director.PlayOneShot3D(Clip("bell", 5f), far, false);
+		Step();
+		AudioSource bell = Director.GetComponents<AudioSource>().Single(s => s.isPlaying && s.clip.name == "bell");
+		Assert.Equal((0.5f, -0.5f), (bell.volume, bell.pan));
+		foreach (var (offset, volume, pan) in new[] { (1f, 0.8f, 0f), (13f, 0f, 0f) }) {
 			Director.Fake3DSound(far, knight.transform.position + Vector3.right * offset, 0.8f);
 			Assert.Equal(volume, far.volume, 4);
 			Assert.Equal(pan, far.pan, 4);

@@ -120,7 +120,11 @@ public class MenuTests
 
 		Press(KeyCode.RightArrow);
 		Assert.InRange(Cam.x, 0.1f, 9.9f);
-		EngineHost.Step(20);
+		// Space mid-glide opens book 1, still under the camera; once it closes, Right goes on to book 2
+		Press(KeyCode.Space, 40);
+		Press(KeyCode.Escape, 40);
+		At(new Vector3(0f, 0f, -10f));
+		Press(KeyCode.RightArrow, 20);
 		At(new Vector3(10f, 0f, -10f));
 		// a swipe of the finger to the right drags the camera left, then glides to the previous book
 		EngineHost.SetMouse(new Vector3(300f, 384f, 0f), true);

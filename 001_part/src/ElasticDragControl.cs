@@ -83,6 +83,14 @@ public class ElasticDragControl : MonoBehaviour {
 		glideStartX = target.position.x;
 	}
 	
+	/// <summary>
+	/// Turned off, the glide stops and the current pane is the one under the target.
+	/// </summary>
+	void OnDisable () {
+		gliding = false;
+		currentPane = NearestPane(target.position.x);
+	}
+	
 	void Update () {
 		InputManager input = InputManager.Instance;
 		

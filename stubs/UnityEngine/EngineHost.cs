@@ -20,6 +20,7 @@
 //                                     under an asset become assets too.
 //   FrameCount                        frames stepped since Reset.
 //   Output                            where Debug.Log/LogWarning/LogError lines go (Console.WriteLine again after Reset).
+// SetActive(false) sends OnDisable to the enabled scripts it deactivates.
 // Exceptions thrown by engine-called messages (Awake, Start, Update, LateUpdate, coroutines, Invoke) are logged through
 // Debug.LogError and the frame goes on, as in Unity; SendMessage lets them through unwrapped.
 using System;
@@ -151,7 +152,10 @@ namespace UnityEngine {
 			bool now = go.activeInHierarchy;
 			if (now && !wasActive) AwakeTree(go);
 			if (!now && wasActive)
-				foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>(true)) mb.StopAllCoroutines();
+				foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>(true)) {
+					mb.StopAllCoroutines();
+					if (mb.awoken && mb.enabled && (mb.gameObject == go || mb.gameObject.activeSelf)) CallMessage(mb, "OnDisable");
+				}
 		}
 
 		internal static void QueueDestroy(Object target, float delay) {
