@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Runtime.InteropServices;
 using UnityEngine;
 
 namespace Example
@@ -25,9 +26,14 @@ namespace Example
 
 	public static class Program
 	{
+		/// <summary>The native toolkit stand-in's own entry point for --save (not one of the toolkit's).</summary>
+		[DllImport("__Internal")]
+		static extern void standInSaveInventoryTo (string path);
+
 		public static int Main (string[] args) {
 			RuntimePlatform platform = RuntimePlatform.IPhonePlayer;
 			int scene = 0;
+			string save = null;
 			for (int i = 0; i + 1 < args.Length; i += 2) {
 				if (args[i] == "--platform") {
 					switch (args[i + 1]) {
@@ -38,12 +44,16 @@ namespace Example
 					}
 				} else if (args[i] == "--scene") {
 					scene = int.Parse(args[i + 1], CultureInfo.InvariantCulture);
+				} else if (args[i] == "--save") {
+					save = args[i + 1];
 				} else {
-					Console.Error.WriteLine("usage: [--platform editor|ios|android] [--scene N]");
+					Console.Error.WriteLine("usage: [--platform editor|ios|android] [--scene N] [--save FILE]");
 					return 2;
 				}
 			}
 			EngineHost.SetPlatform(platform);
+			if (save != null && platform == RuntimePlatform.IPhonePlayer) standInSaveInventoryTo(save);
+			if (save != null && platform == RuntimePlatform.Android) AndroidHost.SaveInventoryTo(save);
 			Scenes.RegisterAll();
 			EngineHost.LoadFirstScene(scene);
 			if (scene != 0) Scenes.AddInput();

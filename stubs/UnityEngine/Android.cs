@@ -2,17 +2,19 @@
 // When Application.platform is Android, new AndroidJavaClass("com.unity3d.player.UnityPlayer")
 // .GetStatic<AndroidJavaObject>("currentActivity") is a stand-in activity: it prints every call it receives
 // through EngineHost.Output ("android: showResults(10, 45, ...)"), keeps the string of the last
-// writeInventory/updateInventory and returns it from getInventory, answers getLocale from the current culture,
+// writeInventory/updateInventory (and saves it to the file given to SaveInventoryTo) and returns it from getInventory, answers getLocale from the current culture,
 // isOuya from AndroidHost.Ouya (false unless set), isKindle false; getResources().getConfiguration() reads its int fields from AndroidHost.Configuration.
 // It unlocks and grants nothing. Host API, static class AndroidHost:
 //   AndroidHost.ActivityPresent = false;               currentActivity is null (the game logs and skips its calls)
 //   AndroidHost.Configuration["screenLayout"] = 4;     a configuration field (hardKeyboardHidden, navigationHidden...); unset fields read 0
 //   AndroidHost.Inventory                              the kept inventory string (null until written)
 //   AndroidHost.Ouya = true;                           the device answers isOuya true
-//   AndroidHost.Reset();                               activity present, no configuration fields, no inventory
+//   AndroidHost.SaveInventoryTo(file);                 the inventory is read from the file now (none if missing) and saved there when written
+//   AndroidHost.Reset();                               activity present, no configuration fields, no inventory, no file
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 
 namespace UnityEngine
@@ -23,6 +25,7 @@ namespace UnityEngine
 		public static readonly Dictionary<string, int> Configuration = new Dictionary<string, int>();
 		public static string Inventory;
 		public static bool Ouya;
+		static string saveFile;
 
 		public static void Reset()
 		{
@@ -30,6 +33,19 @@ namespace UnityEngine
 			Configuration.Clear();
 			Inventory = null;
 			Ouya = false;
+			saveFile = null;
+		}
+
+		public static void SaveInventoryTo(string file)
+		{
+			saveFile = file;
+			Inventory = File.Exists(file) ? File.ReadAllText(file) : null;
+		}
+
+		internal static void Keep(string inventory)
+		{
+			Inventory = inventory;
+			if (saveFile != null) File.WriteAllText(saveFile, inventory ?? "");
 		}
 	}
 
@@ -74,7 +90,7 @@ namespace UnityEngine
 			switch (methodName)
 			{
 				case "writeInventory":
-				case "updateInventory": AndroidHost.Inventory = (string)args[0]; return null;
+				case "updateInventory": AndroidHost.Keep((string)args[0]); return null;
 				case "getInventory": return AndroidHost.Inventory;
 				case "getLocale": return Locale();
 				case "isOuya": return AndroidHost.Ouya;

@@ -1,7 +1,8 @@
 /* Stands in for the iOS native toolkit behind NativeToolkitBinding (built into lib__Internal.so): every
  * _nativeToolkit* entry point prints its call on stdout ("ios: showResults(10, 45, ...)"), the inventory
- * written is kept and read back as a fresh malloc'ed copy (.NET frees returned strings), the locale comes
- * from LANG. It unlocks and grants nothing. C bool parameters are int: .NET marshals bool as a 4-byte integer. */
+ * written is kept and read back as a fresh malloc'ed copy (.NET frees returned strings) and saved to a file
+ * once the example hands one on (standInSaveInventoryTo), the locale comes from LANG. It unlocks and grants
+ * nothing. C bool parameters are int: .NET marshals bool as a 4-byte integer. */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -11,6 +12,7 @@
 #define SAY(...) (printf("ios: " __VA_ARGS__), printf("\n"), fflush(stdout))
 
 static char *inventory;
+static char *saveFile;
 
 static char *copy(const char *s)
 {
@@ -19,8 +21,32 @@ static char *copy(const char *s)
 
 static void keep(const char *s)
 {
+	FILE *file;
 	free(inventory);
 	inventory = copy(s);
+	if (saveFile && (file = fopen(saveFile, "w"))) {
+		fputs(s ? s : "", file);
+		fclose(file);
+	}
+}
+
+/* Not a toolkit entry point: the example's --save FILE. The inventory saved in the file is read now (none if
+ * the file is missing), and each one written from now on is saved there. */
+void standInSaveInventoryTo(const char *path)
+{
+	FILE *file = fopen(path, "r");
+	long length;
+	saveFile = copy(path);
+	free(inventory);
+	inventory = NULL;
+	if (file) {
+		fseek(file, 0, SEEK_END);
+		length = ftell(file);
+		rewind(file);
+		inventory = malloc(length + 1);
+		inventory[fread(inventory, 1, length, file)] = 0;
+		fclose(file);
+	}
 }
 
 void _nativeToolkitInit(void) { SAY("init()"); }
