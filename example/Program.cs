@@ -67,7 +67,7 @@ namespace Example
 					Console.WriteLine("bad command: " + line + " (" + e.Message + ")");
 				} catch (Exception e) {
 					// A receiver's exception: logged as the engine logs a script's, and the next command goes on.
-					Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
+					EngineHost.LogException(e);
 				}
 			}
 			return 0;

@@ -20,6 +20,7 @@
 //                                     under an asset become assets too.
 //   FrameCount                        frames stepped since Reset.
 //   Output                            where Debug.Log/LogWarning/LogError lines go (Console.WriteLine again after Reset).
+//   LogException(e)                   logs an exception as the engine logs a script's (Debug.LogError: type, message, stack).
 // SetActive(false) sends OnDisable to the enabled scripts it deactivates.
 // Exceptions thrown by engine-called messages (Awake, Start, Update, LateUpdate, coroutines, Invoke) are logged through
 // Debug.LogError and the frame goes on, as in Unity; SendMessage lets them through unwrapped.
@@ -229,6 +230,6 @@ namespace UnityEngine {
 			try { return Invoke(mb, name, null, out _); }
 			catch (Exception e) { LogException(e); return null; }
 		}
-		internal static void LogException(Exception e) => Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
+		public static void LogException(Exception e) => Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
 	}
 }

@@ -58,7 +58,7 @@ namespace UnityEngine {
 		public static int touchCount => mouseHeld || mouseHeldBefore ? 1 : 0;
 		public static Touch GetTouch(int index) {
 			if (index >= touchCount) throw new ArgumentException("Index out of bounds.");
-			Vector2 delta = mouseHeldBefore ? (Vector2)(mousePosition - mouseBefore) : Vector2.zero;
+			Vector2 delta = (Vector2)(mousePosition - mouseBefore);
 			TouchPhase phase = !mouseHeldBefore ? TouchPhase.Began : !mouseHeld ? TouchPhase.Ended : delta.sqrMagnitude > 0f ? TouchPhase.Moved : TouchPhase.Stationary;
 			return new Touch { position = mousePosition, phase = phase };
 		}
