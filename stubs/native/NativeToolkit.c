@@ -1,8 +1,8 @@
 /* Stands in for the iOS native toolkit behind NativeToolkitBinding (built into lib__Internal.so): every
  * _nativeToolkit* entry point prints its call on stdout ("ios: showResults(10, 45, ...)"), the inventory
  * written is kept and read back as a fresh malloc'ed copy (.NET frees returned strings) and saved to a file
- * once the example hands one on (standInSaveInventoryTo), the locale comes from LANG. It unlocks and grants
- * nothing. C bool parameters are int: .NET marshals bool as a 4-byte integer. */
+ * once the example hands one on (standInSaveInventoryTo), the locale comes from LANG, the cloud is
+ * unavailable. It unlocks and grants nothing. C bool parameters are int: .NET marshals bool as a 4-byte integer. */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -79,6 +79,7 @@ void _nativeToolkitSetStoreContent(const char *content) { SAY("setStoreContent(%
 void _nativeToolkitUpdateInventory(const char *s) { SAY("updateInventory(%s%s%s)", S(s)); keep(s); }
 void _nativeToolkitExitStore(void) { SAY("exitStore()"); }
 void _nativeToolkitUpdateWallet(int wallet) { SAY("updateWallet(%d)", wallet); }
+void _nativeToolkitShowCreditsDialog(void) { SAY("showCreditsDialog()"); }
 
 char *_nativeToolkitGetLocale(void)
 {
@@ -95,8 +96,15 @@ char *_nativeToolkitGetLocale(void)
 }
 
 void _nativeToolkitSetAchievementProgress(const char *name, float progress, int silent) { SAY("setAchievementProgress(%s%s%s, %g, %s)", S(name), progress, B(silent)); }
+void _nativeToolkitLoadAchievements(void) { SAY("loadAchievements()"); }
 void _nativeToolkitShowAchievementDetails(const char *name, int unlocked, int hidden) { SAY("showAchievementDetails(%s%s%s, %s, %s)", S(name), B(unlocked), B(hidden)); }
+void _nativeToolkitConfirmAchievements(const char *json) { SAY("confirmAchievements(%s%s%s)", S(json)); }
+void _nativeToolkitSetCloudEnabled(int enabled) { SAY("setCloudEnabled(%s)", B(enabled)); }
 void _nativeToolkitCheckCloudStorage(void) { SAY("checkCloudStorage()"); }
+int _nativeToolkitGetCloudDataAvailable(void) { SAY("getCloudDataAvailable()"); return 0; }
+int _nativeToolkitGetCloudAvailable(void) { SAY("getCloudAvailable()"); return 0; }
+void _nativeToolkitShowCloudWarningDialog(void) { SAY("showCloudWarningDialog()"); }
+void _nativeToolkitShowCloudEnableDialog(void) { SAY("showCloudEnableDialog()"); }
 void _nativeToolkitShowKnightmareLockedDialog(void) { SAY("showKnightmareLockedDialog()"); }
 void _nativeToolkitLaunchTwitter(void) { SAY("launchTwitter()"); }
 void _nativeToolkitLaunchFacebook(void) { SAY("launchFacebook()"); }
