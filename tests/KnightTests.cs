@@ -394,7 +394,8 @@ public class KnightTests
 		bank.PlayOneShot(Clip("b", 10f), 1f, 128);
 		bank.PlayOneShot(Clip("c", 10f), 1f, 128);
 		bank.PlayOneShot(Clip("d", 10f), 1f, 64);
-		Assert.Equal(new[] { "a", "long1", "b", "long3", "c", "long5", "long6", "long7" }, Playing);
+		// lower numbers are more important: 128 takes nothing busy, 64 takes the oldest at 128
+		Assert.Equal(new[] { "a", "d", "long2", "long3", "long4", "long5", "long6", "long7" }, Playing);
 
 		AudioClip thud = Clip("thud", 5f);
 		foreach (AudioSource source in Director.GetComponents<AudioSource>()) source.Stop();
@@ -419,6 +420,11 @@ public class KnightTests
 			Assert.Equal(volume, far.volume, 4);
 			Assert.Equal(pan, far.pan, 4);
 		}
+		// a plain sound that takes the bell's channel is no longer panned as the bell
+		foreach (AudioSource source in Director.GetComponents<AudioSource>()) if (source != bell) source.Stop();
+		for (int i = 0; i < 8; i++) bank.PlayOneShot(Clip("horn" + i, 10f), 1f, 0);
+		Step();
+		Assert.Equal(("horn7", 1f, 0f), (bell.clip.name, bell.volume, bell.pan));
 	}
 
 	[Fact]
@@ -435,6 +441,11 @@ public class KnightTests
 		Assert.True(loop.isPlaying && loop.clip.name == "wall slide loop");
 		Assert.True(Until(() => Motion.Grounded, 200));
 		Assert.True(Until(() => !loop.isPlaying, 30));
+		Course(67f, 3f);
+		Step();
+		Knight.GetComponent<KnightAnimation>().wallSlideEffect = null;   // an unassigned effect is allowed
+		Knight.transform.position = new Vector3(70f, 10f, 0f);
+		Assert.True(Until(() => Knight.GetComponent<AudioMixer>().Source.isPlaying, 150));
 
 		Course(-6f);
 		Step(5);

@@ -303,6 +303,9 @@ public class LevelFlowTests
 		Press(KeyCode.Escape);   // Next
 		Enter(() => { });
 		Assert.Equal(8, Application.loadedLevel);
+
+		Course(beforeStart: () => Find("HUD").SetActive(false));   // a course without a HUD shows its results too
+		Finish(3, false);
 	}
 
 	[Fact]

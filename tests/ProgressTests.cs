@@ -348,6 +348,8 @@ public class ProgressTests
 		unlocker.LevelCompleted(3, 0, 1, false, GameProgression.Rank.A);
 		Assert.Equal(23f / 24f, Inv.GetAchievementStatus("passing_grades"));
 		Done(3, 0, GameProgression.Rank.A);
+		unlocker.LevelCompleted(3, 0, 1, false, GameProgression.Rank.S);   // already A or better: not counted again
+		Assert.Equal(23f / 24f, Inv.GetAchievementStatus("passing_grades"));
 		unlocker.LevelCompleted(3, 1, 1, false, GameProgression.Rank.S);
 		Assert.Equal(1f, Inv.GetAchievementStatus("passing_grades"));
 		unlocker.LevelCompleted(2, 12, 1, false, GameProgression.Rank.C);

@@ -278,8 +278,8 @@ public class AchievementUnlocker {
 			}
 		}
 		
-		// passing grades
-		if (gotSRank || gotARank) {			
+		// passing grades; an S on a level already graded A was counted before
+		if (gotARank || (gotSRank && gp.GetLevelRank(world, level) != GameProgression.Rank.A)) {			
 			int aRankCount = GetARankCount() + 1;
 			int aRanksNeededForARank = 24;
 			

@@ -18,9 +18,8 @@ public class AnimPlayer : MonoBehaviour {
 			sprites[i].Create(spriteMan);
 			
 			if(randomizeStartFrame){
-				// With FrameCount 8 the start frame is 0 to 7, and 7 only when Random.value is
-				// exactly 1.
-				sprites[i].SetFrame((int)(Random.value * (sprites[i].FrameCount-1)),spriteMan);
+				// With FrameCount 8 the start frame is 0 to 7, each equally likely.
+				sprites[i].SetFrame(Random.Range(0, sprites[i].FrameCount),spriteMan);
 			}
 		}
 	}

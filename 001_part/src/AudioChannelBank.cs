@@ -51,9 +51,9 @@ public class AudioChannelBank : MonoBehaviour {
 
 	/// <summary>
 	/// Takes the least recently played idle channel. Failing that, it steals the least recently
-	/// played channel whose priority number is below maxPriority: a request at 128 can take a
-	/// channel at 64 but not one at 128. Returns null otherwise. Paused channels report not
-	/// playing, so they count as idle.
+	/// played channel whose priority number is above maxPriority, since lower numbers are more
+	/// important: a request at 64 can take a channel at 128 but not one at 64. Returns null
+	/// otherwise. Paused channels report not playing, so they count as idle.
 	/// </summary>
 	private AudioChannelBank.ChannelRecord findFreeChannel(int maxPriority)
 	{
@@ -77,7 +77,7 @@ public class AudioChannelBank : MonoBehaviour {
 				channel = recentlyUsedChannels[index];
 				
 				// We found a channel lower in priority, play on that one instead.
-			   	if(channel.channel.priority < maxPriority) {
+			   	if(channel.channel.priority > maxPriority) {
 					result = channel;
 					break;
 				}
@@ -92,6 +92,7 @@ public class AudioChannelBank : MonoBehaviour {
 		// Moves the channel to the end of the recency order.
 		recentlyUsedChannels.Remove(channel);
 		recentlyUsedChannels.Add(channel);
+		channelsIn3D.Remove(channel);
 		
 		channel.fake3D = false;
 		channel.maxVolume = volume;
@@ -102,6 +103,7 @@ public class AudioChannelBank : MonoBehaviour {
 		AudioSource audioChannel = channel.channel;
 		
 		audioChannel.volume = volume;
+		audioChannel.pan = 0.0f;
 		audioChannel.priority = priority;
 		audioChannel.clip = clip;
 		audioChannel.Play();

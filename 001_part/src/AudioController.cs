@@ -40,7 +40,7 @@ public class AudioController : MonoBehaviour {
 			} // else do nothing.
 		}
 		else{
-			if (source.loop) { // Sychronized playback for looping sounds only..
+			if (source.loop && audioDirector) { // Sychronized playback for looping sounds only..
 				AudioSource closest = audioDirector.GetClosestSource(source.clip);
 
 				// Other sources stay stopped but copy the closest one's time, so a source that
@@ -69,7 +69,7 @@ public class AudioController : MonoBehaviour {
 				SynchronizePlayback();
 			}
 		
-			if(!fading && fake3Dsound && source.isPlaying) 
+			if(!fading && fake3Dsound && source.isPlaying && audioDirector) 
 			{
 				audioDirector.Fake3DSound(source, source.transform.position, maxVolume);
 			}

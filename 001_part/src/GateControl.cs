@@ -171,7 +171,7 @@ public class GateControl : MonoBehaviour {
 			{
 				// When the wobble finishes, the gate snaps back to the end pose of its close
 				// animation.
-				if(animator[wobbleAnimationName].normalizedTime == 1.0f)
+				if(animator[wobbleAnimationName].normalizedTime >= 1.0f)
 				{
 					animator.Play(closeAnimationName);
 					animator[closeAnimationName].normalizedTime = 1.0f;

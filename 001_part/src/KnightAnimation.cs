@@ -449,7 +449,7 @@ public class KnightAnimation : MonoBehaviour {
 			Play("wallSlide");
 			// Played along with wallSlide as an overlay that fades in for the wall contact.
 			Play("landSoft");
-			wallSlideEffect.emit = true;
+			if (wallSlideEffect) { wallSlideEffect.emit = true; }
 			wallSlideSoundStarted = false;
 			break;
 		case State.DeathAir:

@@ -81,7 +81,7 @@ public class LevelEnd : MonoBehaviour {
 				bool secret = inventory.CollectedSecret;
 				bool allCoinsCollected = (collected == coinCount);
 				// Example: 30 of 40 coins gives 0.75, floored to 45 coin points.
-				float percent = (float)collected / (float)coinCount;
+				float percent = coinCount > 0 ? (float)collected / (float)coinCount : 0.0f;
 				int coinPoints = (int)Mathf.Floor(MAX_COIN_POINTS * percent);
 				int secretPoints = secret ? SECRET_POINTS : 0;
 				int totalPoints = BONUS_POINTS + coinPoints + secretPoints;
@@ -130,7 +130,9 @@ public class LevelEnd : MonoBehaviour {
 				
 				tools.WriteInventory(InventoryManager.Instance.SerializeInventory());
 				
-				hudComponent.ShowLevelResultsButtons();
+				if (hudComponent) {
+					hudComponent.ShowLevelResultsButtons();
+				}
 				
 				tools.ShowResults(
 					BONUS_POINTS,
