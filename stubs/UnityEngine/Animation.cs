@@ -1,6 +1,6 @@
 // Stands in for Unity's legacy animation: Animation, AnimationState, AnimationClip. Nothing is posed: a playing state's
-// time advances each frame (Simulation.cs); a looping one wraps, any other holds its last pose and stays playing, its
-// time running on past the end (normalizedTime above 1), until it is stopped.
+// time advances each frame (Simulation.cs); a looping one wraps, any other stops at its end (normalizedTime exactly 1)
+// and stays playing there until it is stopped.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -68,7 +68,8 @@ namespace UnityEngine {
 				if (!s.enabled) continue;
 				s.time += dt * s.speed;
 				WrapMode mode = s.wrapMode == WrapMode.Default ? wrapMode : s.wrapMode;
-				if ((mode == WrapMode.Loop || mode == WrapMode.PingPong) && s.length > 0f) s.time %= s.length;
+				if (mode == WrapMode.Loop || mode == WrapMode.PingPong) { if (s.length > 0f) s.time %= s.length; }
+				else if (s.time > s.length) s.time = s.length;
 			}
 		}
 	}
