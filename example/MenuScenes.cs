@@ -84,7 +84,7 @@ namespace Example
 				new Vector3(-0.3f, -0.3f, 0f), new Vector3(0f, -0.3f, 0f), new Vector3(0.3f, -0.3f, 0f) };
 			levelBook.placementNodes = new Transform[13 * 6];
 			for (int level = 0; level < 13; level++) {
-				Vector3 centre = level < 12 ? new Vector3(0.5f + level % 4, 1f - level / 4, 0f) : new Vector3(2f, -2f, 0f);
+				Vector3 centre = level < GameProgression.LEVELS_PER_WORLD ? new Vector3(0.5f + level % 4, 1f - level / 4, 0f) : new Vector3(2f, -2f, 0f);
 				for (int piece = 0; piece < 6; piece++) {
 					Transform slot = Node("Slot " + level + "-" + piece, page, centre + pieceOffsets[piece]);
 					slot.localScale = Vector3.one * 0.25f;
@@ -95,8 +95,8 @@ namespace Example
 			Transform templates = Node("Templates", book.transform, new Vector3(0f, 0f, 5f));
 			levelBook.unlockedNodes = Templates("Unlocked Piece ", 5, templates);
 			levelBook.lockedNodes = Templates("Locked Piece ", 5, templates);
-			levelBook.lockedLevelNumbers = Templates("Locked Number ", 12, templates);
-			levelBook.unlockedLevelNumbers = Templates("Number ", 12, templates);
+			levelBook.lockedLevelNumbers = Templates("Locked Number ", GameProgression.LEVELS_PER_WORLD, templates);
+			levelBook.unlockedLevelNumbers = Templates("Number ", GameProgression.LEVELS_PER_WORLD, templates);
 			levelBook.ranks = Templates("Rank ", 4, templates);
 			levelBook.cards = Templates("Card ", GameProgression.WORLD_COUNT, templates);
 			levelBook.coin = Node("Coin", templates, Vector3.zero);

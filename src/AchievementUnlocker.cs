@@ -107,39 +107,39 @@ public class AchievementUnlocker {
 		
 		// booked achievements
 		
-		if (GetWorldCompletedCount(0) == 12) {
+		if (GetWorldCompletedCount(0) == GameProgression.LEVELS_PER_WORLD) {
 			PlatformTools.Instance.SetAchievementProgress(BOOKED1, 1.0f, true);
 			InventoryManager.Instance.SetAchievementStatus(BOOKED1, 1.0f);
 		}
 		
-		if (GetWorldCompletedCount(1) == 12) {
+		if (GetWorldCompletedCount(1) == GameProgression.LEVELS_PER_WORLD) {
 			PlatformTools.Instance.SetAchievementProgress(BOOKED2, 1.0f, true);
 			InventoryManager.Instance.SetAchievementStatus(BOOKED2, 1.0f);
 		}
 		
-		if (GetWorldCompletedCount(2) == 12) {
+		if (GetWorldCompletedCount(2) == GameProgression.LEVELS_PER_WORLD) {
 			PlatformTools.Instance.SetAchievementProgress(BOOKED3, 1.0f, true);
 			InventoryManager.Instance.SetAchievementStatus(BOOKED3, 1.0f);
 		}
 		
-		if (GetWorldCompletedCount(3) == 12) {
+		if (GetWorldCompletedCount(3) == GameProgression.LEVELS_PER_WORLD) {
 			PlatformTools.Instance.SetAchievementProgress(BOOKED4, 1.0f, true);
 			InventoryManager.Instance.SetAchievementStatus(BOOKED4, 1.0f);
 		}
 		
 		// what a knightware
 		if (
-			gp.IsLevelCompleted(0, 12) ||
-			gp.IsLevelCompleted(1, 12) ||
-			gp.IsLevelCompleted(2, 12) ||
-			gp.IsLevelCompleted(3, 12)
+			gp.IsLevelCompleted(0, GameProgression.KNIGHTMARE_LEVEL_INDEX) ||
+			gp.IsLevelCompleted(1, GameProgression.KNIGHTMARE_LEVEL_INDEX) ||
+			gp.IsLevelCompleted(2, GameProgression.KNIGHTMARE_LEVEL_INDEX) ||
+			gp.IsLevelCompleted(3, GameProgression.KNIGHTMARE_LEVEL_INDEX)
 			) {
 			
 			PlatformTools.Instance.SetAchievementProgress(WHAT_A_KNIGHTMARE, 1.0f, true);
 			InventoryManager.Instance.SetAchievementStatus(WHAT_A_KNIGHTMARE, 1.0f);
 		}
 		
-		if (gp.IsLevelCompleted(3, 12)) {
+		if (gp.IsLevelCompleted(3, GameProgression.KNIGHTMARE_LEVEL_INDEX)) {
 			PlatformTools.Instance.SetAchievementProgress(TOO_HARD, 1.0f, true);
 			InventoryManager.Instance.SetAchievementStatus(TOO_HARD, 1.0f);
 		}
@@ -247,8 +247,8 @@ public class AchievementUnlocker {
 		// what a knightmare
 		if (!gp.IsLevelCompleted(world, level) && gp.IsKnightmareLevel(world, level)) {
 			int knightmaresCompleted = 0;
-			for (int ii = 0; ii < 4; ii++) {
-				if (gp.IsLevelCompleted(ii, 12)) {
+			for (int ii = 0; ii < GameProgression.WORLD_COUNT; ii++) {
+				if (gp.IsLevelCompleted(ii, GameProgression.KNIGHTMARE_LEVEL_INDEX)) {
 					knightmaresCompleted++;
 				}
 			}
@@ -358,7 +358,7 @@ public class AchievementUnlocker {
 	private int GetWorldCompletedCount(int world) {
 		int count = 0;
 		GameProgression gp = GameProgression.Instance;
-		for (int ii = 0; ii < 12; ii++) {
+		for (int ii = 0; ii < GameProgression.LEVELS_PER_WORLD; ii++) {
 			if (gp.IsLevelCompleted(world, ii)) {
 				count++;
 			}
@@ -373,15 +373,15 @@ public class AchievementUnlocker {
 	private int GetSRankCount() {
 		int count = 0;
 		GameProgression gp = GameProgression.Instance;
-		for (int world = 0; world < 4; world++) {
-			for (int level = 0; level < 12; level++) {
+		for (int world = 0; world < GameProgression.WORLD_COUNT; world++) {
+			for (int level = 0; level < GameProgression.LEVELS_PER_WORLD; level++) {
 				if (gp.GetLevelRank(world, level) == GameProgression.Rank.S) {
 					count++;
 				}
 			}
 			
 			// account for knightware
-			if (gp.GetLevelRank(world, 12) == GameProgression.Rank.S) {
+			if (gp.GetLevelRank(world, GameProgression.KNIGHTMARE_LEVEL_INDEX) == GameProgression.Rank.S) {
 				count++;
 			}
 		}
@@ -395,8 +395,8 @@ public class AchievementUnlocker {
 	private int GetARankCount() {
 		int count = 0;
 		GameProgression gp = GameProgression.Instance;
-		for (int world = 0; world < 4; world++) {
-			for (int level = 0; level < 12; level++) {
+		for (int world = 0; world < GameProgression.WORLD_COUNT; world++) {
+			for (int level = 0; level < GameProgression.LEVELS_PER_WORLD; level++) {
 				if (
 					gp.GetLevelRank(world, level) == GameProgression.Rank.A ||
 					gp.GetLevelRank(world, level) == GameProgression.Rank.S
@@ -407,8 +407,8 @@ public class AchievementUnlocker {
 			
 			// account for knightmares
 			if (
-				gp.GetLevelRank(world, 12) == GameProgression.Rank.A ||
-				gp.GetLevelRank(world, 12) == GameProgression.Rank.S
+				gp.GetLevelRank(world, GameProgression.KNIGHTMARE_LEVEL_INDEX) == GameProgression.Rank.A ||
+				gp.GetLevelRank(world, GameProgression.KNIGHTMARE_LEVEL_INDEX) == GameProgression.Rank.S
 				) {
 				count++;
 			}
@@ -420,15 +420,15 @@ public class AchievementUnlocker {
 	private int GetCardCount() {
 		int count = 0;
 		GameProgression gp = GameProgression.Instance;
-		for (int world = 0; world < 4; world++) {
-			for (int level = 0; level < 12; level++) {
+		for (int world = 0; world < GameProgression.WORLD_COUNT; world++) {
+			for (int level = 0; level < GameProgression.LEVELS_PER_WORLD; level++) {
 				if (gp.IsLevelSecretCollected(world, level)) {
 					count++;
 				}
 			}
 			
 			// account for knightmares
-			if (gp.IsLevelSecretCollected(world, 12)) {
+			if (gp.IsLevelSecretCollected(world, GameProgression.KNIGHTMARE_LEVEL_INDEX)) {
 				count++;
 			}
 		}

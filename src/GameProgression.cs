@@ -250,7 +250,7 @@ public class GameProgression : MonoBehaviour
 	{
 		// Menu scenes, which come before Level1_1, give negative values. IsGameRunning treats
 		// these as not being in a level.
-		return (Application.loadedLevel-6);
+		return (Application.loadedLevel-(int)Levels.Level1_1);
 	}
 
 	public bool IsGameRunning()
@@ -719,11 +719,11 @@ public class GameProgression : MonoBehaviour
 	{
 		int sceneIndex = -1;
 		if ( index < LEVELS_PER_WORLD ) {
-			sceneIndex = world * LEVELS_PER_WORLD + index + 6;
+			sceneIndex = world * LEVELS_PER_WORLD + index + (int)Levels.Level1_1;
 		}
 		else 
 		{//KNIGHTMARE!
-			sceneIndex = 54+world;
+			sceneIndex = (int)Levels.Nightmare_1+world;
 		}
 		return sceneIndex;	
 	}
@@ -742,9 +742,9 @@ public class GameProgression : MonoBehaviour
 		{
 			if( index < 48 )
 			{
-				// index/12 is already integer division, so the floor only converts the result to
+				// index/LEVELS_PER_WORLD is already integer division, so the floor only converts the result to
 				// float.
-				unfiltered = Mathf.Floor(index/12);
+				unfiltered = Mathf.Floor(index/LEVELS_PER_WORLD);
 		
 				int levelsInWorld = (int)(unfiltered * LEVELS_PER_WORLD);
 				world = (int)unfiltered;

@@ -116,7 +116,7 @@ public class LevelBook : MonoBehaviour {
 		Transform sixthSource;
 		
 		if (locked) {
-			if (level < 12) {
+			if (level < GameProgression.LEVELS_PER_WORLD) {
 				firstSource = lockedNodes[0];
 				secondSource = lockedLevelNumbers[level];
 				thirdSource = lockedNodes[1];
@@ -135,7 +135,7 @@ public class LevelBook : MonoBehaviour {
 			}
 		}
 		else {
-			if (level < 12) {
+			if (level < GameProgression.LEVELS_PER_WORLD) {
 				firstSource = completed ? check : unlockedNodes[0];
 				secondSource = unlockedLevelNumbers[level];
 				// The Rank enum value is used as an index, so the ranks array order must match the

@@ -316,7 +316,7 @@ public class LevelSelectController : MonoBehaviour {
 	}
 	
 	private void ScrollToWorld(int index) {
-		worldSelectTouchController.SendMessage("SnapToPane", (int)index);
+		worldSelectTouchController.SendMessage("SnapToPane", index);
 	}
 	
 	private void ShowLevelSelect() {
