@@ -365,9 +365,9 @@ public class KnightMotion : MonoBehaviour {
 		levelIsOver = true;
 
 		CopyCollider(normalCollider, worldCollider);
-		int ignoreSkateboard = Constants.MakeLayerMask(Constants.Layers.SolidToPlayer, Constants.Layers.SolidToPlayerOnly, Constants.Layers.SolidToPlayerTriggerTouch);
+		int groundMask = Constants.MakeLayerMask(Constants.Layers.SolidToPlayer, Constants.Layers.SolidToPlayerOnly, Constants.Layers.SolidToPlayerTriggerTouch);
 		RaycastHit hitSurface;
-		if (Physics.Raycast(transform.position, -transform.up, out hitSurface, 10f, ignoreSkateboard)) {
+		if (Physics.Raycast(transform.position, -transform.up, out hitSurface, 10f, groundMask)) {
 			Vector3 ourPosition = transform.position;
 			ourPosition.x = position.x;
 			// Places the collider's bottom on the surface found within 10 units below. Without a
@@ -859,11 +859,11 @@ public class KnightMotion : MonoBehaviour {
 			// The ceiling check starts only after minSlideTime. Releasing the button ends the
 			// slide only when no ceiling is found.
 			if (Time.time - timer > minSlideTime) {
-				int ignoreSkateboard = Constants.MakeLayerMask(Constants.Layers.SolidToPlayer, Constants.Layers.SolidToPlayerOnly, Constants.Layers.SolidToPlayerTriggerTouch, Constants.Layers.RaycastOnly, Constants.Layers.BlockSlideOnly);
+				int ceilingMask = Constants.MakeLayerMask(Constants.Layers.SolidToPlayer, Constants.Layers.SolidToPlayerOnly, Constants.Layers.SolidToPlayerTriggerTouch, Constants.Layers.RaycastOnly, Constants.Layers.BlockSlideOnly);
 				Vector3 upDirection = transform.up;
 				RaycastHit hitSurface;
 				bool ceiling = false;
-				if (Physics.Raycast(transform.position, upDirection, out hitSurface, slideCeilingSearchDistance, ignoreSkateboard)) {
+				if (Physics.Raycast(transform.position, upDirection, out hitSurface, slideCeilingSearchDistance, ceilingMask)) {
 					// Only count surfaces facing down as a ceiling
 					if (Vector3.Dot(upDirection, hitSurface.normal) < -0.9f) {
 						ceiling = true;

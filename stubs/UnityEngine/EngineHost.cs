@@ -19,7 +19,7 @@
 //                                     before adding components, so no Awake runs on the prefab; children parented
 //                                     under an asset become assets too.
 //   FrameCount                        frames stepped since Reset.
-//   Output                            where Debug.Log/LogWarning/LogError lines go (Console.WriteLine again after Reset).
+//   Output                            where Debug.Log/LogError lines go (Console.WriteLine again after Reset).
 //   LogException(e)                   logs an exception as the engine logs a script's (Debug.LogError: type, message, stack).
 // SetActive(false) sends OnDisable to the enabled scripts it deactivates.
 // Exceptions thrown by engine-called messages (Awake, Start, Update, LateUpdate, coroutines, Invoke) are logged through
